@@ -1,0 +1,31 @@
+using Openlab.Common;
+using System.Windows.Forms;
+using Openlab.Utils.Utility;
+using Openlab.Utils.Html;
+
+namespace HouseClient
+{
+    /// <summary>
+    /// Settings for one Anjuke spider run; DataType is derived from SpiderType.
+    /// </summary>
+    public class AnjukeBrowserContext
+    {
+        public HouseClient.WebInfoExtracter.SpiderType SpiderType;
+        public HouseDataSubType SubType;
+
+        public HouseDataType DataType
+        {
+            get
+            {
+                // Every spider type except rent maps to sale.
+                if (SpiderType == WebInfoExtracter.SpiderType.租房)
+                    return HouseDataType.出租;
+                return HouseDataType.出售;
+            }
+        }
+
+        public RentType RentType;
+
+        public int DataTemplateNO;
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Openlab.Utils.Html;
+using HouseClient;
+using HouseClient.WebInfoExtracter.Website;
+
+
+namespace HouseClient.WebInfoExtracter.Website
+{
+    /// <summary>
+    /// 株洲绵州娃
+    /// 2014年3月10日
+    /// http://mzhw.com/rent/list-u1.html
+    /// http://mzhw.com/sale/list-u1.html
+    /// </summary>
+    public class MzhwSpider : Spider
+    {
+        /// <summary>
+        /// 株洲
+        /// 构造器
+        /// </summary>
+        public MzhwSpider(SpiderKey spiderKey)
+            : base(spiderKey)
+        {
+            _encode = Encoding.UTF8;
+        }
+
+        protected override void NextpageInit(Listpager listpager)
+        {
+            base.NextpageInit(listpager);
+            switch (listpager.Key.SpiderType)
+            {
+                case SpiderType.Rent:
+                    listpager.ListPageStartUrl = string.Format("http://mzhw.com/rent/list-u1.html");
+                    break;
+                case SpiderType.Sell:
+                    listpager.ListPageStartUrl = string.Format("http://mzhw.com/sale/list-u1.html");
+                    break;
+            }
+        }
+
+        protected override string GetNextPageUrl(Listpager Listpager)
+        {
+            // Paging uses a shared helper that works from the current page and its URL; no RootUrl
+            // is set for this site.
+            string url = Listpagers.GetNextPageUrl2(Listpager.CurrPageHtmlDoc, Listpager.CurrPageUrl);
+            return url;
+        }
+
+        protected override List<RemindHouseInfo> GetInfoList(Listpager listpager)
+        {
+            switch (listpager.Key.SpiderType)
+            {
+                case SpiderType.Rent:
+                    return GetRentResults(listpager);
+                case SpiderType.Sell:
+                    return GetSellResults(listpager);
+                default:
+                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+            }
+        }
+
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <returns></returns>
+        public List<RemindHouseInfo> GetRentResults(Listpager listpager)
+        {
+            List<RemindHouseInfo> infos = new List<RemindHouseInfo>();
+
+            HtmlElement he = null;
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.CssClass, "table", "FyList", ref he))
+            {
+
+                foreach (HtmlElement element in he.GetElementsByTagName("td"))
+                {
+                    if (!FFHelper.EqualsString(element.CssClass, "info")) continue;
+
+                    HtmlElement he1 = null;
+                    if (!OpenlabHtmlHelper.TryGetTopHtmlElement(element, "a", ref he1))
+                        continue;
+
+                    RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
+                    // Links are resolved against the current page URL, since this spider sets no
+                    // RootUrl.
+                    info.PageURL = FFHelper.GetAbsoluteUrl(he1.GetAttributeString("href", "").Trim(), listpager.CurrPageUrl);
+                    info.Title = he1.Text;
+
+                    //2014-06-20 更新==2014-06-20 12:07:07 曝光次数:171次 点击次数:12次超级好的东西超省心 
+                    //取得更新时间
+                    string value = string.Empty;
+                    // Only dates in 2014, 2015 or 2016 are recognised; a listing with any other
+                    // year leaves value empty and is dropped.
+                    if (FFHelper.TrySubString1(element.Text, "2014-", "更新", out value))
+                    {
+                        // The year prefix is cut off by the search, so it is added back;
+                        // "2014-06-20 更新" yields "06-20 " and then "2014-06-20 ".
+                        value = "2014-" + value;
+                    }
+                    else if (FFHelper.TrySubString1(element.Text, "2015-", "更新", out value))
+                    {
+                        value = "2015-" + value;
+                    }
+                    else if (FFHelper.TrySubString1(element.Text, "2016-", "更新", out value))
+                    {
+                        value = "2016-" + value;
+                    }
+                    if (!string.IsNullOrEmpty(value))
+                    {
+                        if (PerDataExtracter.TryParseTime(value, ref info))
+                            infos.Add(info);
+                    }
+                }
+            }
+            return infos;
+        }
+
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <returns></returns>
+        public List<RemindHouseInfo> GetSellResults(Listpager listpager)
+        {
+            List<RemindHouseInfo> infos = GetRentResults(listpager);
+            return infos;
+        }
+
+        protected override RemindHouseInfo GetInfo(RemindHouseInfo info)
+        {
+            CollectContext context = new CollectContext(info, _encode);
+            HouseData data = new HouseData();
+            MzhwSpiderForBrowser.GetData(context, data);
+            RemindHouseInfo.Adapter(data, ref info);
+            return info;
+        }
+
+    }
+}
