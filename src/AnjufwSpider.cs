@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Openlab.Common.Logging;
-using Openlab.Common.Spider;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -88,7 +86,7 @@ namespace HouseClient.WebInfoExtracter.Website
             HtmlElement pageleft1 = null;
             // The pageleft1 div only gates parsing; the tables are then taken from the whole
             // document, not just that div.
-            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.IdMatch, "div", "pageleft1", out pageleft1))
+            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.Id, "div", "pageleft1", ref pageleft1))
             {
                 foreach (HtmlElement table in listpager.CurrPageHtmlDoc.GetElementsByTagName("table"))
                 {
@@ -99,7 +97,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (tds.Count > 1)
                     {
                         HtmlElement aTag;
-                        if (tds[1].TryGetTopHtmlElement("a", out aTag))
+                        if (tds[1].TryGetTopHtmlElement("a", ref aTag))
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = aTag.GetAttributeString("href", "").Trim().GetAbsoluteUrl(listpager.RootUrl);

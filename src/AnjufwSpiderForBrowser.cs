@@ -34,11 +34,11 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             if (context.PageUrl.Contains("rent"))
             {
-                data.DataType = HouseDataType.RentHouse;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.SellHouse;
+                data.DataType = HouseDataType.Sell;
             }
 
             string dataString = string.Empty;
@@ -145,7 +145,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement descDiv = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "propDescValue", ref descDiv))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "propDescValue", ref descDiv))
                 {
                     // Content keeps the raw description HTML, including its img tags.
                     data.Content = descDiv.HTML;

@@ -1,6 +1,5 @@
 using HouseClient;
 using Openlab.Utils.Html;
-using HousePostCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -15,10 +14,10 @@ namespace HouseClient.WebInfoExtracter.Website
             // For any other spider type nothing is done and houseData stays unchanged.
             switch (browserContext.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     GetRentData(context, ref houseData);
                     break;
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     GetSellData(context, ref houseData);
                     break;
             }
@@ -28,15 +27,15 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // DataType and SubType are set before parsing, so they are set even if no field can be
             // found.
-            houseData.DataType = HouseDataType.出租;
-            houseData.SubType = HouseDataSubType.写字楼;
+            houseData.DataType = HouseDataType.Rent;
+            houseData.SubType = HouseDataSubType.Offic;
             GetData(context, ref houseData);
         }
 
         private static void GetSellData(CollectContext context, ref HouseData houseData)
         {
-            houseData.DataType = HouseDataType.出售;
-            houseData.SubType = HouseDataSubType.写字楼;
+            houseData.DataType = HouseDataType.Sell;
+            houseData.SubType = HouseDataSubType.Offic;
             GetData(context, ref houseData);
         }
 

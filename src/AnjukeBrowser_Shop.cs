@@ -20,10 +20,10 @@ namespace HouseClient.WebInfoExtracter.Website
             // Any other spider type falls through without filling any field.
             switch (browserContext.SpiderType)
             {
-                case SpiderType.租房:
+                case SpiderType.Rent:
                     GetRentData(context, ref houseData);
                     break;
-                case SpiderType.售房:
+                case SpiderType.Sell:
                     GetSellData(context, ref houseData);
                     break;
             }
@@ -31,16 +31,16 @@ namespace HouseClient.WebInfoExtracter.Website
 
         private static void GetRentData(CollectContext context, ref HouseData houseData)
         {
-            houseData.DataType = HouseDataType.出租;
-            houseData.SubType = HouseDataSubType.商铺;
+            houseData.DataType = HouseDataType.Rent;
+            houseData.SubType = HouseDataSubType.Shop;
 
             GetShopData(context, ref houseData);
         }
 
         private static void GetSellData(CollectContext context, ref HouseData houseData)
         {
-            houseData.DataType = HouseDataType.出售;
-            houseData.SubType = HouseDataSubType.商铺;
+            houseData.DataType = HouseDataType.Sell;
+            houseData.SubType = HouseDataSubType.Shop;
 
             GetShopData(context, ref houseData);
         }
@@ -162,7 +162,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement houseOtherInfoElement = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Three,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                      "div", "pandect", ref houseOtherInfoElement))
                 {
                     // Content keeps the raw HTML of the overview block, not plain text.

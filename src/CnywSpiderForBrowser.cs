@@ -49,11 +49,11 @@ namespace HouseClient.WebInfoExtracter.Website
             // Any URL containing "rent" is treated as a rental; every other URL counts as a sale.
             if (context.PageUrl.Contains("rent"))
             {
-                data.DataType = HouseDataType.RENT;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.SELL;
+                data.DataType = HouseDataType.Sell;
             }
             #endregion
 
@@ -220,7 +220,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 详细备注/图片
                 {
                     HtmlElement he = null;
-                    if (HouseClient.OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByAttributeValue, "div", "propDescValue", ref he))
+                    if (HouseClient.OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "propDescValue", ref he))
                     {
                         data.Content = he.HTML;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using HouseClient;
 using Openlab.Utils.Html;
-using Openlab.Common.Interface;
 using System;
-using HousePostCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -28,12 +26,12 @@ namespace HouseClient.WebInfoExtracter.Website
             listpager.RootUrl = "http://esf.cq.qq.com/";
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     // Both start URLs carry the same q=v22 filter; only the c value differs
                     // between rent and sale.
                     listpager.ListPageStartUrl = "http://esf.cq.qq.com/c=zu&q=v22";
                     break;
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://esf.cq.qq.com/c=fang&q=v22";
                     break;
             }
@@ -63,9 +61,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));

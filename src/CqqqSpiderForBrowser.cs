@@ -5,7 +5,6 @@ namespace HouseClient.WebInfoExtracter.Website
     using System.Linq;
     using System.Text;
     using System.Windows.Forms;
-    using Openlab.Common;
     using Openlab.Utils.Html;
     using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
@@ -44,11 +43,11 @@ namespace HouseClient.WebInfoExtracter.Website
             // Rental pages carry "=zu" in the URL; every other URL is treated as a sale listing.
             if (context.PageUrl.Contains("=zu"))
             {
-                data.DataType = HouseDataType.CF;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.ESF;
+                data.DataType = HouseDataType.Sell;
             }
 
             string block = string.Empty;
@@ -182,7 +181,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement bodyElement = null;
-                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.class_name_with_compare_tagname, "div", "mb15 detail f14", ref bodyElement))
+                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "div", "mb15 detail f14", ref bodyElement))
                 {
                     data.Content = bodyElement.HTML;
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
-using HouseClient.Common;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -59,7 +58,7 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infos = new List<RemindHouseInfo>();
 
             HtmlElement he = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.ClassKeyOnly,
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr,
                 "div", "house-list-body", ref he))
             {
                 foreach (HtmlElement heP in he.GetElementsByTagName("div"))

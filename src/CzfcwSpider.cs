@@ -74,7 +74,7 @@ namespace HouseClient.WebInfoExtracter.Website
             string url = string.Empty;
 
             HtmlElement he = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.CssClass, "div", "PageList", ref he))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "PageList", ref he))
             {
                 foreach (HtmlElement element in he.GetElementsByTagName("a"))
                 {
@@ -113,7 +113,7 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infos = new List<RemindHouseInfo>();
 
             HtmlElement he = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.CssClass, "div", "HouseList", ref he))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "HouseList", ref he))
             {
 
                 foreach (HtmlElement element in he.GetElementsByTagName("div"))

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using HouseClient.Common;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website

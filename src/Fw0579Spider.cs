@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using HouseClient;
 using Openlab.Utils.Html;
-using Openlab.Common.Interface;
 using System;
-using HousePostCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -39,10 +37,10 @@ namespace HouseClient.WebInfoExtracter.Website
             listpager.RootUrl = "http://www.0579fw.com/agency/";
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     listpager.ListPageStartUrl = "http://www.0579fw.com/agency/list-outrent.aspx?action=search&ispersons=0";
                     break;
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://www.0579fw.com/agency/list-outold.aspx?action=search&ispersons=0";
                     break;
             }
@@ -85,9 +83,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));

@@ -70,7 +70,7 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> retInfos = new List<RemindHouseInfo>(175);
 
             HtmlElement dd_inner = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.All, "div", "esfy", out dd_inner))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "esfy", ref dd_inner))
             {
                 foreach (HtmlElement child in dd_inner.GetElementsByTagName("div"))
                 {
@@ -80,7 +80,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     }
                     //解析程序
                     HtmlElement aTitle = null;
-                    if (OpenlabHtmlHelper.TryGetTopHtmlElement(child, "a", out  aTitle))
+                    if (OpenlabHtmlHelper.TryGetTopHtmlElement(child, "a", ref aTitle))
                     {
                         RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                         info.PageURL = WebInfoExtracter.FFHelper.GetAbsoluteUrl(aTitle.GetAttributeString("href", string.Empty).Trim(), listpager.RootUrl);
@@ -89,7 +89,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         info.Title = aTitle.GetAttributeString("title", string.Empty);
 
                         HtmlElement infoNode = null;
-                        if (OpenlabHtmlHelper.TryGetHtmlElement(child, TryGetHEByTagEnum.All, "div", "info", out infoNode))
+                        if (OpenlabHtmlHelper.TryGetHtmlElement(child, TryGetHEByTagEnum.Attr, "div", "info", ref infoNode))
                         {
                             string tempstr = string.Empty;
                             //2013-03-06

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
-using HouseClient.Common;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -151,7 +150,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 // had.
                 if (house_info.Contains("整租"))
                 {
-                    data.RentData.RentType = RentType.WholeRent;
+                    data.RentData.RentType = RentType.Whole;
                 }
 
                 #region 装修
@@ -192,7 +191,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 图片
                 HtmlElement he44 = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ClassKeyOnly,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", "FangyuanCon imageauto", ref he44))
                 {
                     List<HtmlElement> hes = he44.GetElementsByTagName("img");

@@ -30,12 +30,12 @@ namespace HouseClient.WebInfoExtracter.Website
             listpager.RootUrl = "http://www.gyfce.cn/";
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.RENT:
+                case SpiderType.Rent:
                     // The query limits results to private listings and sets wide range bounds so
                     // filters drop nothing; the list starts at page 1.
                     listpager.ListPageStartUrl = "http://www.gyfce.cn/rentsearch.php?ly=%B8%F6%C8%CB&fw=&dd=&fx=&hx=&zx=&lc1=-1&lc2=99&mj1=-1&mj2=65535&jg1=-1&jg2=99999999&&fs=&fk=&rq=9999&page=1";
                     break;
-                case SpiderType.SELL:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://www.gyfce.cn/salesearch.php?ly=%B8%F6%C8%CB&fw=&dd=&fx=&hx=&zx=&lc1=-1&lc2=99&mj1=-1&mj2=65535&jg1=-1&jg2=65535&wn=&xx=&xz=&page=1";
                     break;
                 default:
@@ -47,9 +47,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.RENT:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.SELL:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     // Only rent and sale spiders are supported; any other type throws.
@@ -76,7 +76,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 HtmlElement a;
 
                 li = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(ul, TryGetHEByTagEnum.ByAttributeValue, "li", "lidd0", ref li))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(ul, TryGetHEByTagEnum.Attr, "li", "lidd0", ref li))
                 {
                     a = null;
                     if (OpenlabHtmlHelper.TryGetTopHtmlElement(li, "a", ref a))
@@ -85,7 +85,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     }
                 }
                 li = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(ul, TryGetHEByTagEnum.ByAttributeValue, "li", "lizx0", ref li))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(ul, TryGetHEByTagEnum.Attr, "li", "lizx0", ref li))
                 {
                     a = null;
                     if (OpenlabHtmlHelper.TryGetTopHtmlElement(li, "a", ref a))
@@ -99,7 +99,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 if (!string.IsNullOrEmpty(title))
                 {
                     li = null;
-                    if (OpenlabHtmlHelper.TryGetHtmlElement(ul, TryGetHEByTagEnum.ByAttributeValue, "li", "lirq0", ref li))
+                    if (OpenlabHtmlHelper.TryGetHtmlElement(ul, TryGetHEByTagEnum.Attr, "li", "lirq0", ref li))
                     {
                         a = null;
                         if (OpenlabHtmlHelper.TryGetTopHtmlElement(li, "a", ref a))

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
-using HouseClient.Common;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -202,7 +201,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 // The element returned for "hxt" is passed as the ref argument to the lookup
                 // below, which can overwrite it before the images are read.
                 HtmlElement he44 = context.HtmlDocument.GetElementById("hxt");
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.IDOnly,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id,
                     "div", "conbox", ref he44))
                 {
                     foreach (HtmlElement he in he44.GetElementsByTagName("img"))

@@ -250,7 +250,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 HtmlElement timeHtmlEle = null;
                 string time = string.Empty;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(dd, TryGetHEByTagEnum.Class, "span", "time", ref timeHtmlEle))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(dd, TryGetHEByTagEnum.Attr, "span", "time", ref timeHtmlEle))
                 {
                     // The "更新" (updated) label is stripped so that only the time text reaches
                     // TryParseTime.
@@ -269,14 +269,14 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             List<RemindHouseInfo> results = new List<RemindHouseInfo>();
             HtmlElement container = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Class, "div", "list_con", ref container))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "list_con", ref container))
             {
                 // Every tbody in the document is scanned, not only those inside list_con. Bodies
                 // without a title_fy cell are skipped.
                 foreach (HtmlElement tbody in listpager.CurrPageHtmlDoc.GetElementsByTagName("tbody"))
                 {
                     HtmlElement td = null;
-                    if (!OpenlabHtmlHelper.TryGetHtmlElement(tbody, TryGetHEByTagEnum.Class, "td", "title_fy", ref td))
+                    if (!OpenlabHtmlHelper.TryGetHtmlElement(tbody, TryGetHEByTagEnum.Attr, "td", "title_fy", ref td))
                     {
                         continue;
                     }

@@ -231,7 +231,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 HtmlElement container = null;
                 // Pictures are only read from the same "text_content" div as the description, so
                 // they are skipped when it is missing.
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.CssClass, "div",
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div",
                     "text_content", ref container))
                 {
                     data.Content = container.HTML;

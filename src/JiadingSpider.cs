@@ -30,12 +30,12 @@ namespace HouseClient.WebInfoExtracter.Website
             listpager.RootUrl = "http://www.jiading.com.cn/house/";
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.租房:
+                case SpiderType.Rent:
                     // type=1 selects rentals and type=3 selects sales; the other query parameters
                     // are left empty so no filter is applied.
                     listpager.ListPageStartUrl = "http://www.jiading.com.cn/house/search.php?type=1&area=&housetype=&price=&m2=&zj=p";
                     break;
-                case SpiderType.售房:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://www.jiading.com.cn/house/search.php?type=3&area=&housetype=&price=&m2=&zj=p";
                     break;
             }
@@ -56,9 +56,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.租房:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.售房:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));

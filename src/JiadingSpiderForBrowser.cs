@@ -65,11 +65,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (sItem.Contains("[出租]"))
                     {
-                        data.DataType = HouseDataType.RENT;
+                        data.DataType = HouseDataType.Rent;
                     }
                     else
                     {
-                        data.DataType = HouseDataType.SELL;
+                        data.DataType = HouseDataType.Sell;
                     }
                 }
             }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Openlab.Common.Logging;
-using Openlab.Common.Spider;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -149,17 +147,17 @@ namespace HouseClient.WebInfoExtracter.Website
 
             HtmlElement houseListDiv = null;
             // Rent and sale lists share one parser; either container class is accepted.
-            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "rentlistbox", out houseListDiv)
-                || listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "selllistbox", out houseListDiv))
+            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "rentlistbox", ref houseListDiv)
+                || listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "selllistbox", ref houseListDiv))
             {
 
                 foreach (HtmlElement dl in houseListDiv.GetElementsByTagName("dl"))
                 {
                     HtmlElement dd2;
-                    if (dl.TryGetHtmlElement(TryGetHEByTagEnum.ClassMatch, "dd", "dd2", out dd2))
+                    if (dl.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "dd", "dd2", ref dd2))
                     {
                         HtmlElement aTag;
-                        if (dd2.TryGetTopHtmlElement("a", out aTag))
+                        if (dd2.TryGetTopHtmlElement("a", ref aTag))
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = aTag.GetAttributeString("href", string.Empty).Trim().GetAbsoluteUrl(listpager.RootUrl);
@@ -167,7 +165,7 @@ namespace HouseClient.WebInfoExtracter.Website
                             HtmlElement dd;
                             // The class must equal "f9 dd1" exactly, including the order of the
                             // two names.
-                            if (dl.TryGetHtmlElement(TryGetHEByTagEnum.ClassMatch, "dd", "f9 dd1", out dd))
+                            if (dl.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "dd", "f9 dd1", ref dd))
                             {
                                 string timeTemp = string.Empty;
                                 if (dd.HTML.TrySubString3("<span>", "</span>", out timeTemp))

@@ -31,11 +31,11 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             if (context.PageUrl.Contains("rent"))
             {
-                data.DataType = HouseDataType.RentHouse;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.SellHouse;
+                data.DataType = HouseDataType.Sell;
             }
 
             string dataString = string.Empty;
@@ -70,7 +70,7 @@ namespace HouseClient.WebInfoExtracter.Website
             }
             string houseType = string.Empty;
             // On rent pages the layout ends at </span>, and on sell pages it ends at </li>.
-            if (data.DataType == HouseDataType.RentHouse)
+            if (data.DataType == HouseDataType.Rent)
             {
                 if (FFHelper.TrySubString1(dataString, "户型：", "</span>", out houseType))
                 {
@@ -146,7 +146,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     data.HouseAge = PerDataExtracter.ParseHouseYear(houseAge);
                 }
                 string houseOri = string.Empty;
-                if (data.DataType == HouseDataType.RentHouse)
+                if (data.DataType == HouseDataType.Rent)
                 {
                     // On rent pages the orientation ends at the first "&" entity, and on sell
                     // pages it ends at </span>.
@@ -164,15 +164,15 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement divElement = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "fyms", ref divElement))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fyms", ref divElement))
                 {
                     data.Content = divElement.HTML.ClearStrings("房源描述");
                 }
 
                 // When either div exists, all img tags in the whole document are collected, not
                 // only those inside the div. Their src values are stored unresolved.
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "fyms", ref divElement) ||
-                    OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "fytp_list", ref divElement))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fyms", ref divElement) ||
+                    OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fytp_list", ref divElement))
                 {
                     var imgList = context.HtmlDocument.GetElementsByTagName("img");
                     foreach (HtmlElement imgElement in imgList)

@@ -71,7 +71,7 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infos = new List<RemindHouseInfo>();
 
             HtmlElement he = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.CssClass, "table", "FyList", ref he))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "table", "FyList", ref he))
             {
 
                 foreach (HtmlElement element in he.GetElementsByTagName("td"))

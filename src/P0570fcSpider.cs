@@ -72,7 +72,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     continue;
                 }
                 HtmlElement aTitle = null;
-                if (OpenlabHtmlHelper.TryGetTopHtmlElement(child, "a", out  aTitle))
+                if (OpenlabHtmlHelper.TryGetTopHtmlElement(child, "a", ref aTitle))
                 {
                     RemindHouseInfo hinfo = new RemindHouseInfo(listpager.Key);
                     hinfo.PageURL = WebInfoExtracter.FFHelper.GetAbsoluteUrl(aTitle.GetAttributeString("href", "").Trim(), listpager.RootUrl);

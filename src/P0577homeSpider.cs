@@ -31,11 +31,11 @@ namespace HouseClient.WebInfoExtracter.Website
             base.NextpageInit(listpager);
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.租房:
+                case SpiderType.Rent:
                     listpager.RootUrl = @"http://rent.0577home.net/";
                     listpager.ListPageStartUrl = "http://rent.0577home.net/search_gr/type/2/property//page/1.html";
                     break;
-                case SpiderType.售房:
+                case SpiderType.Sell:
                     listpager.RootUrl = @"http://house.0577home.net/";
                     listpager.ListPageStartUrl = "http://house.0577home.net/search_gr/x/51/type/1/property//page/1.html";
                     break;
@@ -67,9 +67,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.租房:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.售房:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
@@ -87,7 +87,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
             HtmlElement tableElement = null;
             if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc,
-                TryGetHEByTagEnum.Four, "table", "housesearchlist", ref tableElement))
+                TryGetHEByTagEnum.Attr, "table", "housesearchlist", ref tableElement))
             {
                 foreach (HtmlElement trElement in tableElement.GetElementsByTagName("tr"))
                 {

@@ -51,12 +51,12 @@ namespace HouseClient.WebInfoExtracter.Website
             if (FFHelper.TrySubString1(divCenterCont, "售价：", "</td>", out priceConetnt))
             {
                 PerDataExtracter.TryParsePrice(priceConetnt, ref data);
-                data.DataType = HouseDataType.出售;
+                data.DataType = HouseDataType.Sell;
             }
             if (FFHelper.TrySubString1(divCenterCont, "租金：", "</td>", out priceConetnt))
             {
                 PerDataExtracter.TryParsePrice(priceConetnt, ref data);
-                data.DataType = HouseDataType.出租;
+                data.DataType = HouseDataType.Rent;
             }
 
 
@@ -140,7 +140,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 HtmlElement houseOtherInfoElement = null;
                 // Content uses the element's text, so any markup inside the description is
                 // dropped.
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Four,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                   "div", "house-view-detail-view", ref houseOtherInfoElement))
                 {
                     data.Content = houseOtherInfoElement.Text;

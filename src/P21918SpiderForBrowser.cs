@@ -1,7 +1,5 @@
 using System.Text;
 
-using Openlab.Common.Logging;
-using Openlab.Common.Spider;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -169,7 +167,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 房屋描述
 
                 HtmlElement houseDescriptionDiv = null;
-                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.IdContains, "table", "SkinContentCss", out houseDescriptionDiv))
+                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.IdContains, "table", "SkinContentCss", ref houseDescriptionDiv))
                 {
                     // Only the first row of the description table is kept, as raw HTML; with no
                     // rows, Content becomes empty.
@@ -179,7 +177,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 图片
                 HtmlElement houseImageDiv = null;
-                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "morepiclinkshow", out houseImageDiv))
+                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "morepiclinkshow", ref houseImageDiv))
                 {
                     foreach (HtmlElement img in houseImageDiv.GetElementsByTagName("img"))
                     {

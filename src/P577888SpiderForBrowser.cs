@@ -37,14 +37,14 @@ namespace HouseClient.WebInfoExtracter.Website
 
         public static void GetData(CollectContext context, HouseData data)
         {
-            // A URL that contains "hack" marks the record as entered by hand.
+            // URLs containing "hack" are treated as rentals; all others as sales.
             if (WebInfoExtracter.FFHelper.ContainsString(context.PageUrl, "hack"))
             {
-                data.DataType = HouseDataType.ByHand;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.None;
+                data.DataType = HouseDataType.Sell;
             }
 
             string tmpStr = string.Empty;

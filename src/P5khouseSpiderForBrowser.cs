@@ -59,12 +59,12 @@ namespace HouseClient.WebInfoExtracter.Website
             if (FFHelper.TrySubString1(priceConetnt, "￥", "元/月", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
-                data.DataType = HouseDataType.出租;
+                data.DataType = HouseDataType.Rent;
             }
             else if (FFHelper.TrySubString1(priceConetnt, "￥", "万元", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
-                data.DataType = HouseDataType.出售;
+                data.DataType = HouseDataType.Sell;
             }
 
             string areaString = string.Empty;
@@ -153,7 +153,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement houseOtherInfoElement = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Three,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", "kuang jbinfo2", ref houseOtherInfoElement))
                 {
                     string xiaoq = string.Empty;
@@ -168,7 +168,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement picElement = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Three,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", "piclist", ref picElement))
                 {
                     foreach (HtmlElement picImgElement in picElement.GetElementsByTagName("img"))

@@ -39,11 +39,11 @@ namespace HouseClient.WebInfoExtracter.Website
             // Only detail URLs containing "czdetail" count as rentals.
             if (context.PageUrl.Contains("czdetail"))
             {
-                data.DataType = HouseDataType.RENT;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.SELL;
+                data.DataType = HouseDataType.Sell;
             }
             #endregion
 

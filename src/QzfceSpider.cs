@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using HouseClient;
 using Openlab.Utils.Html;
-using Openlab.Common.Interface;
 using System;
-using HousePostCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -39,12 +37,12 @@ namespace HouseClient.WebInfoExtracter.Website
             // GetInfoList then throws for it.
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     // The query fixes wide floor, area and price ranges and leaves the other
                     // filters empty, so the site applies no narrowing beyond the ly value.
                     listpager.ListPageStartUrl = "http://www.qzfce.cn/rentsearch.php?ly=%B8%F6%C8%CB&fw=&dd=&fx=&hx=&zx=&lc1=-1&lc2=99&mj1=-1&mj2=65535&jg1=-1&jg2=99999999&&fs=&fk=&rq=9999";
                     break;
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://www.qzfce.cn/salesearch.php?ly=%B8%F6%C8%CB&fw=&dd=&fx=&hx=&zx=&lc1=-1&lc2=99&mj1=-1&mj2=65535&jg1=-1&jg2=65535&wn=&xx=&xz=";
                     break;
             }
@@ -58,9 +56,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using HouseClient;
 using Openlab.Utils.Html;
-using HousePostCommon;
 using System.Windows.Forms;
-using Openlab.Common.Interface;
 using System;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
@@ -45,11 +43,11 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             if (FFHelper.ContainsString(context.PageUrl, "rent"))
             {
-                data.DataType = HouseDataType.出租;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.出售;
+                data.DataType = HouseDataType.Sell;
             }
 
             string outerHtml = string.Empty;
@@ -221,10 +219,10 @@ namespace HouseClient.WebInfoExtracter.Website
             listpager.RootUrl = "http://www.797sun.com/";
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     listpager.ListPageStartUrl = "http://esf.srtong.com/rent/list-0-0-0-0-0-5-0-0-0.html";
                     break;
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://esf.srtong.com/sale/list-0-0-0-0-0-5-0-0-0.html";
                     break;
             }
@@ -241,9 +239,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));

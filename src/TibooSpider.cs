@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Openlab.Common.Logging;
-using Openlab.Common.Spider;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -93,9 +91,8 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infos = new List<RemindHouseInfo>(175);
 
             HtmlElement threadlistTbody = null;
-            // The tag name passed here is "tbody " with a trailing space, matched against elements
-            // whose class contains "threadlist".
-            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "tbody ", "threadlist", out threadlistTbody))
+            // The list is the tbody whose class contains "threadlist".
+            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "tbody", "threadlist", ref threadlistTbody))
             {
 
                 List<HtmlElement> trs = threadlistTbody.GetElementsByTagName("tr");
@@ -143,7 +140,7 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infos = new List<RemindHouseInfo>(175);
 
             HtmlElement threadlistTbody = null;
-            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "tbody ", "threadlist", out threadlistTbody))
+            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "tbody", "threadlist", ref threadlistTbody))
             {
 
                 List<HtmlElement> trs = threadlistTbody.GetElementsByTagName("tr");

@@ -48,11 +48,11 @@ namespace HouseClient.WebInfoExtracter.Website
             #region 判断租售和编号
             if (context.PageUrl.Contains("chuzu"))
             {
-                data.DataType = HouseDataType.RENT;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.SELL;
+                data.DataType = HouseDataType.Sell;
             }
             #endregion
 
@@ -224,13 +224,13 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 详细备注/图片
                 {
                     HtmlElement he = null;
-                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByAttributeValue, "div", "cc mt10 f14 info_content", ref he))
+                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "cc mt10 f14 info_content", ref he))
                     {
                         data.Content = he.HTML;
                     }
 
                     HtmlElement he_ip = null;
-                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByAttributeValue, "div", "infoPhoto", ref he_ip))
+                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "infoPhoto", ref he_ip))
                     {
                         foreach (HtmlElement img in he_ip.GetElementsByTagName("img"))
                         {

@@ -1,6 +1,5 @@
 using System.Text;
 using System.Collections.Generic;
-using Openlab.Common.Spider;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website

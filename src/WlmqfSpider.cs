@@ -10,7 +10,7 @@ namespace HouseClient.WebInfoExtracter.Website
 {
     /// <summary>
     /// Spider for one property site's rent and sell list pages. Both page types are parsed the same
-    /// way, and the detail pages are read by WlmqfSpiderForBrowser.
+    /// way, and the detail pages are read by Sf0797SpiderForBrowser.
     /// </summary>
     public class WlmqfSpider:Spider
     {
@@ -166,7 +166,7 @@ namespace HouseClient.WebInfoExtracter.Website
             CollectContext context = new CollectContext(info, _encode);
             HouseData data = new HouseData();
 
-            WlmqfSpiderForBrowser.GetData(context, data);
+            Sf0797SpiderForBrowser.GetData(context, data);
             RemindHouseInfo.Adapter(data, ref info);
             return info;
         }
@@ -199,11 +199,11 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 if (FFHelper.ContainsString(category, "二手房"))
                 {
-                    data.DataType = HouseDataType.SellHouse;
+                    data.DataType = HouseDataType.Sell;
                 }
                 else
                 {
-                    data.DataType = HouseDataType.RentHouse;
+                    data.DataType = HouseDataType.Rent;
                 }
             }
 
@@ -350,7 +350,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement divElement = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "explain", ref divElement))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "explain", ref divElement))
                 {
                     foreach (HtmlElement pElement in divElement.GetElementsByTagName("p"))
                     {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
-using HouseClient.Common;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -173,7 +172,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 描述
                 HtmlElement he3 = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ClassKeyOnly,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", "TextBlock", ref he3))
                 {
                     data.Content = he3.Text;
@@ -184,7 +183,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 图片
                 HtmlElement he4 = null;
                 List<HtmlElement> hes4 = new List<HtmlElement>();
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ClassKeyOnly,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", @"column2 c24_2 alpha omega",ref he4))
                 {
                     foreach (HtmlElement he in he4.GetElementsByTagName("img"))

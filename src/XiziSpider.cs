@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using HouseClient;
 using Openlab.Utils.Html;
-using Openlab.Common.Interface;
 using System;
-using HousePostCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -28,11 +26,11 @@ namespace HouseClient.WebInfoExtracter.Website
             listpager.RootUrl = "http://house.xizi.com/";
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     // Both start URLs come from the site's "person" section.
                     listpager.ListPageStartUrl = "http://house.xizi.com/esf/rent/person/81";
                     break;
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://house.xizi.com/esf/sale/person/81";
                     break;
             }
@@ -44,9 +42,9 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             switch (listpager.Key.SpiderType)
             {
-                case SpiderType.出租:
+                case SpiderType.Rent:
                     return GetRentResults(listpager);
-                case SpiderType.出售:
+                case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
                     throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));

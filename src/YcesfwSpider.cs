@@ -56,7 +56,7 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infoList = new List<RemindHouseInfo>();
 
             HtmlElement contentEle = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.ClassName
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr
                 , @"div", @"comTableBox", ref contentEle))
             {
                 foreach (HtmlElement tableHeadSpanEle in contentEle.GetElementsByTagName("div"))

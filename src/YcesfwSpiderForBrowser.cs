@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Openlab.Common.Logging;
-using Openlab.Common.Spider;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -217,7 +215,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 房屋描述
 
                 HtmlElement houseDescriptionDiv = null;
-                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "lbHouseMemo", out houseDescriptionDiv))
+                if (context.HtmlDocument.TryGetHtmlElement(TryGetHEByTagEnum.ClassContains, "div", "lbHouseMemo", ref houseDescriptionDiv))
                 {
                     data.Content = houseDescriptionDiv.HTML;
                 }

@@ -38,11 +38,11 @@ namespace HouseClient.WebInfoExtracter.Website
             //租售分析
             if (context.PageUrl.Contains("rent"))
             {
-                data.DataType = HouseDataType.出租;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.出售;
+                data.DataType = HouseDataType.Sell;
             }
 
             // Starts from the full page so that parsing still works when the "img_nav" marker is
@@ -94,7 +94,7 @@ namespace HouseClient.WebInfoExtracter.Website
             string areaName = string.Empty;
             // Sale pages use full-width colons and rent pages use ASCII colons after the same
             // labels, so the branch has to match the DataType chosen above.
-            if (data.DataType == HouseDataType.出售)
+            if (data.DataType == HouseDataType.Sell)
             {
                 if (FFHelper.TrySubString1(divContent, "房屋区域：", 5, "</td>", out areaName))
                 {

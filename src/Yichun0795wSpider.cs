@@ -61,7 +61,7 @@ namespace HouseClient.WebInfoExtracter.Website
             HtmlElement he = null;
             // Listings are only looked for inside the div with class "listzone"; without it the
             // result is empty.
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.CssClass, "div", "listzone", ref he))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "listzone", ref he))
             {
                 foreach (HtmlElement element in he.GetElementsByTagName("div"))
                 {

@@ -36,11 +36,11 @@ namespace HouseClient.WebInfoExtracter.Website
             #region 判断租售和编号
             if (FFHelper.ContainsString(context.PageUrl, "chuzhu"))
             {
-                data.DataType = HouseDataType.RENT;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.SELL;
+                data.DataType = HouseDataType.Sell;
             }
             #endregion
 
@@ -197,16 +197,16 @@ namespace HouseClient.WebInfoExtracter.Website
                     HtmlElement he_bh = null;
                     // The description is the "bd" div nested inside "bh"; the photos come from a
                     // separate gallery div.
-                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByAttributeValue, "div", "bh", ref he_bh))
+                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "bh", ref he_bh))
                     {
                         HtmlElement he = null;
-                        if (OpenlabHtmlHelper.TryGetHtmlElement(he_bh, TryGetHEByTagEnum.ByAttributeValue, "div", "bd", ref he))
+                        if (OpenlabHtmlHelper.TryGetHtmlElement(he_bh, TryGetHEByTagEnum.Attr, "div", "bd", ref he))
                         {
                             data.Content = he.HTML;
                         }
                     }
                     HtmlElement he_pic03 = null;
-                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByAttributeValue, "div", "bd picZS", ref he_pic03))
+                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "bd picZS", ref he_pic03))
                     {
                         foreach (HtmlElement img in he_pic03.GetElementsByTagName("img"))
                         {

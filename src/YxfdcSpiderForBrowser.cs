@@ -4,7 +4,6 @@ namespace HouseClient.WebInfoExtracter.Website
     using System.Linq;
     using System.Text;
     using System.Windows.Forms;
-    using Openlab.Common;
     using HouseClient.WebInfoExtracter.Website;
 
     /// <summary>
@@ -37,11 +36,11 @@ namespace HouseClient.WebInfoExtracter.Website
             // URLs containing "hack" are treated as rentals; all others as sales.
             if (context.PageUrl.Contains("hack"))
             {
-                data.DataType = HouseDataType.CF;
+                data.DataType = HouseDataType.Rent;
             }
             else
             {
-                data.DataType = HouseDataType.ESF;
+                data.DataType = HouseDataType.Sell;
             }
 
             string infoBlock = string.Empty;

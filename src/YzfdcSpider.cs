@@ -4,7 +4,6 @@ namespace HouseClient.WebInfoExtracter.Website
     using System.Collections.Generic;
     using System.Text;
 
-    using Openlab.Common;
     using Openlab.Utils.Html;
 
     using HouseClient.WebInfoExtracter.Website;
@@ -67,7 +66,7 @@ namespace HouseClient.WebInfoExtracter.Website
             //每一条信息 都在对应的 TR中
             HtmlElement htmlResult = null;
             // Each listing is a table row inside the "houList_Content" div.
-            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(HouseClient.TryGetHEByTagEnum.tagname_with_id, "div", "houList_Content", ref htmlResult))
+            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(HouseClient.TryGetHEByTagEnum.Id, "div", "houList_Content", ref htmlResult))
             {
                 foreach (HtmlElement tr in htmlResult.GetElementsByTagName("tr"))
                 {

@@ -1,6 +1,5 @@
 namespace HouseClient.WebInfoExtracter.Website
 {
-    using Openlab.Common;
     using Openlab.Utils.Html;
     using System;
     using System.Collections.Generic;
@@ -80,7 +79,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
             #region 获取租售
             HtmlElement htmlResult = null;
-            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.class_name_with_compare_tagname,
+            if (listpager.CurrPageHtmlDoc.TryGetHtmlElement(TryGetHEByTagEnum.Attr,
                 "div", "listing", ref htmlResult))
             {
                 // Each listing is an ol element inside the "listing" div; entries without a
@@ -88,7 +87,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 foreach (HtmlElement tr in htmlResult.GetElementsByTagName("ol"))
                 {
                     HtmlElement ele = null;
-                    if (tr.TryGetHtmlElement(TryGetHEByTagEnum.class_name_with_compare_tagname, "a", "color000", ref ele))
+                    if (tr.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "a", "color000", ref ele))
                     {
                         RemindHouseInfo rhouse = new RemindHouseInfo(listpager.Key);
 

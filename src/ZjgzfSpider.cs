@@ -85,7 +85,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         // time does not parse are dropped.
                         if (OpenlabHtmlHelper.TryGetIndexHtmlElementByTagName(tableRow, "td",2, ref pubTimeContainer))
                         {
-                            if (PerDataExtracter.TryParseTime0(pubTimeContainer.Text, ref info))
+                            if (PerDataExtracter.TryParseTime(pubTimeContainer.Text, ref info))
                             {
                                 infoList.Add(info);
                             }

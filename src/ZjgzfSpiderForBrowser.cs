@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
-using HouseClient.Common;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

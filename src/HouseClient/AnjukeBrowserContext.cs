@@ -1,6 +1,4 @@
-using Openlab.Common;
 using System.Windows.Forms;
-using Openlab.Utils.Utility;
 using Openlab.Utils.Html;
 
 namespace HouseClient
@@ -18,9 +16,9 @@ namespace HouseClient
             get
             {
                 // Every spider type except rent maps to sale.
-                if (SpiderType == WebInfoExtracter.SpiderType.租房)
-                    return HouseDataType.出租;
-                return HouseDataType.出售;
+                if (SpiderType == WebInfoExtracter.SpiderType.Rent)
+                    return HouseDataType.Rent;
+                return HouseDataType.Sell;
             }
         }
 

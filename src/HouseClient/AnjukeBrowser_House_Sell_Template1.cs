@@ -18,7 +18,7 @@ namespace HouseClient
         {
             HtmlElement he = null;
             //标题
-            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.First, "h3", "fl", out he))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "h3", "fl", ref he))
             {
                 data.Title = he.Text.Trim();
             }
@@ -27,12 +27,12 @@ namespace HouseClient
             HtmlElement hep_1180 = null;
             // The crumb bar is looked up by its class first; when absent, the first top-level div
             // inside the "content" div stands in for it.
-            if (!OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.First, "div", "p_1180 p_crumbs", out hep_1180))
+            if (!OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "p_1180 p_crumbs", ref hep_1180))
             {
                 HtmlElement he2 = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.All, "div", "content", out he2))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "content", ref he2))
                 {
-                    OpenlabHtmlHelper.TryGetTopHtmlElement(he2, "div", out hep_1180);
+                    OpenlabHtmlHelper.TryGetTopHtmlElement(he2, "div", ref hep_1180);
                 }
             }
             if (hep_1180 != null)
@@ -47,7 +47,7 @@ namespace HouseClient
 
             //售价,面积,房型,楼层,装修,朝向,建筑年,地址
             HtmlElement hep_infor = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.All, "div", "prop_infor", out hep_infor))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "prop_infor", ref hep_infor))
             {
                 string strhtml = hep_infor.HTML;
                 string tmpstr = string.Empty;
@@ -102,11 +102,11 @@ namespace HouseClient
 
             //房源描述
             HtmlElement hep_detail = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.All, "div", "pro_detail", out hep_detail))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "pro_detail", ref hep_detail))
             {
                 data.Content = hep_detail.HTML;
                 HtmlElement extra = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(hep_detail, TryGetHEByTagEnum.All, "div", "text-mute extra-info", out extra))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(hep_detail, TryGetHEByTagEnum.Attr, "div", "text-mute extra-info", ref extra))
                 {
                     // The extra-info block is removed from the description so that only the
                     // listing text is kept in Content.
@@ -130,7 +130,7 @@ namespace HouseClient
                 data.CustomerData.Customer = brokerName.Text;
             }
             HtmlElement brokerTel = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.All, "div", "broker_icon broker_tel dark_grey", out brokerTel))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "broker_icon broker_tel dark_grey", ref brokerTel))
             {
                 data.CustomerData.CustomerTel = brokerTel.Text.Trim();
             }

@@ -1,12 +1,6 @@
 using Openlab.Utils.Html;
 using HouseClient;
-using Openlab.Common.Addr;
 using System.Web;
-using Openlab.Common.Logging;
-using Openlab.Utils.IO;
-using HouseCommon.Utils;
-using Openlab.Common.Spider;
-using wex_Common;
 
 namespace wex_Other1
 {
