@@ -96,7 +96,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     // kept.
                     if (tds.Count > 1)
                     {
-                        HtmlElement aTag;
+                        HtmlElement aTag = null;
                         if (tds[1].TryGetTopHtmlElement("a", ref aTag))
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);

@@ -147,7 +147,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 HtmlElement descDiv = null;
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "propDescValue", ref descDiv))
                 {
-                    // Content keeps the raw description HTML, including its img tags.
+                    // Content starts as the raw description HTML; its img tags are removed below.
                     data.Content = descDiv.HTML;
                     HtmlDocument doc = HtmlDocument.Create(descDiv.HTML);
                     foreach (HtmlElement ele in doc.AllElements)
@@ -155,9 +155,8 @@ namespace HouseClient.WebInfoExtracter.Website
                         if (ele.Name.EqualsString("img"))
                         {
                             string strDiv = data.Content;
-                            // The result of ClearStrings is discarded here, so Content still holds
-                            // the images.
-                            strDiv.ClearStrings(ele.HTML);
+                            // Each image's markup is stripped from Content.
+                            data.Content = strDiv.ClearStrings(ele.HTML);
 
                             HouseImage image = PerDataExtracter.ParseHouseImageByImageHtmlElement(ele);
                             // Image src values may be relative, so they are resolved against the

@@ -5,6 +5,7 @@ using System.Text;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
 using System.Drawing;
+using HtmlDocument = Openlab.Utils.Html.HtmlDocument;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -276,17 +277,16 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
                 if (!found)
                 {
-                    // html was lowercased above, so mixed-case markers such as this one cannot
-                    // match and fall through to the lowercase ones.
-                    if (FFHelper.ContainsString(html, @"20142513/b/View_Property_ViewPropSale.css"))
+                    // html was lowercased above, so the markers are written in lower case too.
+                    if (FFHelper.ContainsString(html, @"20142513/b/view_property_viewpropsale.css"))
                     {
                         temp = 1;
                     }
-                    else if (FFHelper.ContainsString(html, @"20142514/b/Ershou_Web_Property_View.css"))
+                    else if (FFHelper.ContainsString(html, @"20142514/b/ershou_web_property_view.css"))
                     {
                         temp = 2;
                     }
-                    else if (FFHelper.ContainsString(html, @"20142604/b/Ershou_Web_Property_View.css"))
+                    else if (FFHelper.ContainsString(html, @"20142604/b/ershou_web_property_view.css"))
                     {
                         temp = 2;
                     }

@@ -153,16 +153,16 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 foreach (HtmlElement dl in houseListDiv.GetElementsByTagName("dl"))
                 {
-                    HtmlElement dd2;
+                    HtmlElement dd2 = null;
                     if (dl.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "dd", "dd2", ref dd2))
                     {
-                        HtmlElement aTag;
+                        HtmlElement aTag = null;
                         if (dd2.TryGetTopHtmlElement("a", ref aTag))
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = aTag.GetAttributeString("href", string.Empty).Trim().GetAbsoluteUrl(listpager.RootUrl);
                             info.Title = aTag.Text.Trim();
-                            HtmlElement dd;
+                            HtmlElement dd = null;
                             // The class must equal "f9 dd1" exactly, including the order of the
                             // two names.
                             if (dl.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "dd", "f9 dd1", ref dd))

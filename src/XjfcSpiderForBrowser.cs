@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using HouseClient.WebInfoExtracter;
 using Openlab.Utils.Html;
+using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

@@ -84,9 +84,7 @@ namespace HouseClient
                     data.HouseOri = WebInfoExtracter.FFHelper.ClearHTML(tmpstr);
                 }
 
-                // This reads the same "朝向" cell as the orientation above, so HouseAge is parsed
-                // from the orientation text rather than from a build-year cell.
-                if (WebInfoExtracter.FFHelper.TrySubString1(strhtml, "朝向", "</dd>", out tmpstr))
+                if (WebInfoExtracter.FFHelper.TrySubString1(strhtml, "建筑年", "</dd>", out tmpstr))
                 {
                     data.HouseAge = WebInfoExtracter.PerDataExtracter.ParseHouseYear(tmpstr);
                 }

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Openlab.Utils.Html;
+
+namespace HouseClient.WebInfoExtracter.Website
+{
+    /// <summary>
+    /// 内蒙古365华房网(www.365hf.com) detail page. It reads the data type from the URL and the title,
+    /// because the project holds none of this site's detail layout.
+    /// </summary>
+    public class NMG365hfSpiderForBrowser
+    {
+        public static void GetData(CollectContext context, HouseData data)
+        {
+            // NMG365hfSpider resolves rent links against http://www.365hf.com/rent/, sale ones
+            // against /house/.
+            if (context.PageUrl.Contains("/rent/"))
+            {
+                data.DataType = HouseDataType.Rent;
+            }
+            else
+            {
+                data.DataType = HouseDataType.Sell;
+            }
+
+            //标题
+            List<HtmlElement> titles = context.HtmlDocument.GetElementsByTagName("title");
+            if (titles.Count > 0)
+            {
+                data.Title = titles[0].Text.Trim();
+            }
+        }
+    }
+}
