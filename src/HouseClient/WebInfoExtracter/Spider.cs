@@ -35,7 +35,7 @@ namespace HouseClient.WebInfoExtracter
 
         /// <summary>
         /// 采集：从起始页开始逐页抓取列表，抓取每条房源的详细页。
-        /// 下一页为空、重复、没有房源或到了页数上限时结束。
+        /// 下一页为空、重复、取不到、没有房源或到了页数上限时结束。
         /// </summary>
         public List<RemindHouseInfo> GetInfos()
         {
@@ -48,7 +48,15 @@ namespace HouseClient.WebInfoExtracter
             {
                 listpager.CurrPageNO++;
                 listpager.CurrPageUrl = url;
-                listpager.CurrPageHtml = ToolSet.GetHtml(url, _encode, _cookies);
+                try
+                {
+                    listpager.CurrPageHtml = ToolSet.GetHtml(url, _encode, _cookies);
+                }
+                catch (WebException ex)
+                {
+                    RemindLogManager.Error(string.Format("list page {0}: {1}", url, ex.Message));
+                    break;
+                }
                 listpager.CurrPageHtmlDoc = HtmlDocument.Create(listpager.CurrPageHtml);
                 List<RemindHouseInfo> pageInfos = GetInfoList(listpager);
                 if (pageInfos == null || pageInfos.Count == 0)
