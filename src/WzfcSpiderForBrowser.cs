@@ -143,7 +143,14 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (FFHelper.EqualsString(he.GetAttributeString("checked", ""), "checked"))
                     {
-                        data.FitmentType = he.Text;
+                        // The radio's text is in the label whose "for" is the radio's id.
+                        foreach (HtmlElement heLable in he1.GetElementsByTagName("label"))
+                        {
+                            if (FFHelper.EqualsString(heLable.GetAttributeString("for", ""), he.Id))
+                            {
+                                data.FitmentType = heLable.Text;
+                            }
+                        }
                         break;
                     }
                 }
