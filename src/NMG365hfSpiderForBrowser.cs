@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using Openlab.Utils.Html;
-
 namespace HouseClient.WebInfoExtracter.Website
 {
     /// <summary>
@@ -13,21 +10,7 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // NMG365hfSpider resolves rent links against http://www.365hf.com/rent/, sale ones
             // against /house/.
-            if (context.PageUrl.Contains("/rent/"))
-            {
-                data.DataType = HouseDataType.Rent;
-            }
-            else
-            {
-                data.DataType = HouseDataType.Sell;
-            }
-
-            //标题
-            List<HtmlElement> titles = context.HtmlDocument.GetElementsByTagName("title");
-            if (titles.Count > 0)
-            {
-                data.Title = titles[0].Text.Trim();
-            }
+            UrlAndTitleParser.GetData(context, data, "/rent/");
         }
     }
 }

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using Openlab.Utils.Html;
-
 namespace HouseClient.WebInfoExtracter.Website
 {
     /// <summary>
@@ -13,21 +10,7 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // P0570fcSpider shows no detail URL shape; its rent list has s_housesselect=2, its sale
             // list s_housesselect=4.
-            if (context.PageUrl.Contains("s_housesselect=2"))
-            {
-                data.DataType = HouseDataType.Rent;
-            }
-            else
-            {
-                data.DataType = HouseDataType.Sell;
-            }
-
-            //标题
-            List<HtmlElement> titles = context.HtmlDocument.GetElementsByTagName("title");
-            if (titles.Count > 0)
-            {
-                data.Title = titles[0].Text.Trim();
-            }
+            UrlAndTitleParser.GetData(context, data, "s_housesselect=2");
         }
     }
 }
