@@ -88,13 +88,7 @@ namespace HouseClient.WebInfoExtracter
         /// </summary>
         public static bool TryParsePrice(string text, ref HouseData data)
         {
-            float value;
-            if (!TryParseNumber(text, out value))
-            {
-                return false;
-            }
-            data.Price = value;
-            return true;
+            return TryParseNumber(text, ref data.Price);
         }
 
         /// <summary>
@@ -102,13 +96,7 @@ namespace HouseClient.WebInfoExtracter
         /// </summary>
         public static bool TryParseBuildArea(string text, ref HouseData data)
         {
-            float value;
-            if (!TryParseNumber(text, out value))
-            {
-                return false;
-            }
-            data.BuildArea = value;
-            return true;
+            return TryParseNumber(text, ref data.BuildArea);
         }
 
         /// <summary>
@@ -116,23 +104,22 @@ namespace HouseClient.WebInfoExtracter
         /// </summary>
         public static bool TryParsePropFee(string text, ref HouseData data)
         {
-            float value;
-            if (!TryParseNumber(text, out value))
-            {
-                return false;
-            }
-            data.PropFee = value;
-            return true;
+            return TryParseNumber(text, ref data.PropFee);
         }
 
         /// <summary>
-        /// 去掉标签和千分位逗号后的第一个数字
+        /// 去掉标签和千分位逗号后的第一个数字放入value；没有数字时返回false，value不变
         /// </summary>
-        private static bool TryParseNumber(string text, out float value)
+        private static bool TryParseNumber(string text, ref float value)
         {
+            float number;
             Match m = Regex.Match(FFHelper.ClearHTML(text).Replace(",", string.Empty), @"\d+(?:\.\d+)?");
-            value = 0;
-            return m.Success && float.TryParse(m.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            if (!m.Success || !float.TryParse(m.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                return false;
+            }
+            value = number;
+            return true;
         }
 
         /// <summary>
