@@ -21,15 +21,6 @@ namespace wex_Other1.Tests
             + "<p class=\"prop_new_line\">张三<br /></p><ul><li>联系手机：13800000000</li></ul>"
             + "<div class=\"propDescValue\">好房<img src=\"/p/1.jpg\"></div>";
 
-        private static HouseData Parse(Action<CollectContext, HouseData> getData, string url, string html)
-        {
-            // Out-of-range starting values, so that a type the parser fails to set can't pass.
-            HouseData d = new HouseData { DataType = (HouseDataType)(-1) };
-            d.RentData.RentType = (RentType)(-1);
-            getData(Pages.Browser(url, html), d);
-            return d;
-        }
-
         /// <summary>rooms is "room/hall/toilet", floor is "ProFloor/FloorNum".</summary>
         private static void Core(HouseData d, HouseDataType type, string title, float price, float area, string rooms, string floor)
         {
@@ -64,7 +55,7 @@ namespace wex_Other1.Tests
 
         private static void PropInfo(Action<CollectContext, HouseData> getData, string url, HouseDataType type, string wymc)
         {
-            HouseData d = Parse(getData, url, PropInfoPage);
+            HouseData d = Pages.Parse(getData, url, PropInfoPage);
             Core(d, type, "阳光两房", 120, 90, "3/2/1", "6/18");
             Place(d, wymc, "", "阳光小区", "人民路1号", "张三", "13800000000");
             // the image is moved from Content to Images
@@ -86,7 +77,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void Cqqq()
         {
-            HouseData d = Parse(CqqqSpiderForBrowser.GetData, "http://esf.cq.qq.com/c=zu&id=1",
+            HouseData d = Pages.Parse(CqqqSpiderForBrowser.GetData, "http://esf.cq.qq.com/c=zu&id=1",
                 "<h2 class=\"title\"><span>渝北两房</span></h2><ul class=\"house_source_info\"><li>租金：1500元(月)</li>"
                 + "<li>面积：80㎡</li><li>户型：2室1厅1卫</li><li>楼层：5/30</li><li>楼盘名称：龙湖花园（渝北-新牌坊）</li>"
                 + "<li class=\"full phone\">13800000000</li><li>装修：简装</li><li>朝向：南北</li><li>年代：2008</li>"
@@ -101,7 +92,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void Fzhfc()
         {
-            HouseData d = Parse(FzhfcSpiderForBrowser.GetData, "http://www.fzhfc.com/rent/1.html",
+            HouseData d = Pages.Parse(FzhfcSpiderForBrowser.GetData, "http://www.fzhfc.com/rent/1.html",
                 "<li>出租房源详情</li><ul>租金：1200元</ul><ul>面积：70平方米</ul><ul>结构：2室1厅</ul><ul>所在楼层：5楼</ul>"
                 + "<ul>楼层总数：7层</ul><ul>装修程度：精装</ul><ul>方位：鼓楼</ul><ul>小区地段：五四路1号</ul>"
                 + "<ul>建筑年份：2000年</ul><ul>每平米：5000</ul><ul>朝向：南</ul><ul>土地性质：出让</ul><ul>备注说明：<b>好房</b></ul>"
@@ -115,7 +106,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void Gxfdcw()
         {
-            HouseData d = Parse(GxfdcwSpiderForBrowser.GetData, "http://www.gxfdcw.com/a/1.html",
+            HouseData d = Pages.Parse(GxfdcwSpiderForBrowser.GetData, "http://www.gxfdcw.com/a/1.html",
                 "<img src=\"/images/zflogo.jpg\"><div class=\"pLR10\"><h1>南宁两房</h1></div><table class=\"house_info\">"
                 + "<tr><td>租金：<span>1500</span>元/月</td></tr><tr><td>面积：80㎡</td><td>户型：2室1厅1卫</td></tr>"
                 + "<tr><td>装修：精装</td><td>楼层：5/18</td></tr><tr><td>朝向：南</td></tr><tr><td>配套：床 空调</td></tr>"
@@ -132,7 +123,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void Hihifang()
         {
-            HouseData d = Parse(HihifangSpiderForBrowser.GetData, "http://www.hihifang.com/rent/1.html",
+            HouseData d = Pages.Parse(HihifangSpiderForBrowser.GetData, "http://www.hihifang.com/rent/1.html",
                 "<div class=\"appraise\">青秀两房</div><div class=\"basic\"><ul><li>租金：<span>1500</span>元</li>"
                 + "<li>面积：<span>80㎡</span></li><li>房型：2室1厅</li><li>楼层：5/18</li><li>区域：青秀</li><li>小区位置：阳光小区</li>"
                 + "<li>地址：民族大道1号</li><li>电话：<b class=\"tel2 arial\">13800000000</b></li><li>装修程度：精装</li>"
@@ -148,7 +139,7 @@ namespace wex_Other1.Tests
         public void Hualongxiang()
         {
             const string Desc = "<div class=\"text_content\">好房<img src=\"http://img.hualongxiang.com/1.jpg\"><img src=\"http://x.com/2.jpg\"></div>";
-            HouseData d = Parse(HualongxiangSpiderForBrowser.GetData, "http://www.hualongxiang.com/esf/detail_0_0/7734.html",
+            HouseData d = Pages.Parse(HualongxiangSpiderForBrowser.GetData, "http://www.hualongxiang.com/esf/detail_0_0/7734.html",
                 "<div class=\"left_title icon\"><span><a href=\"#\">田源花园</a></span></div>"
                 + "<div class=\"current_nav\"><ul><li>首页&gt;</li><li>地区：四川&gt;</li><li>成都&gt;</li><li>武侯</li></ul></div>"
                 + "<ul class=\"fr house_detail\"><li>售价：<span>48</span>万</li><li>面积：<span>65</span>㎡</li>"
@@ -166,7 +157,7 @@ namespace wex_Other1.Tests
         public void Jiading()
         {
             const string Notice = "打电话给我时，请一定说明在嘉定都市网看到的，谢谢！";
-            HouseData d = Parse(JiadingSpiderForBrowser.GetData, "http://www.jiading.com.cn/house/view.php?id=1",
+            HouseData d = Pages.Parse(JiadingSpiderForBrowser.GetData, "http://www.jiading.com.cn/house/view.php?id=1",
                 "<title>嘉定两房－嘉定都市网 房产频道</title><table><tr><td>房源编号</td><td>1</td></tr>"
                 + "<tr><td>区域物业</td><td><font>[出租]</font>嘉定新城 1号</td></tr><tr><td>房屋价格</td><td>3000元/月</td></tr>"
                 + "<tr><td>房屋面积</td><td>80m²</td></tr><tr><td>房屋房型</td><td>2室1厅</td></tr><tr><td>总楼层</td><td>5/6</td></tr>"
@@ -182,7 +173,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void Kfw001()
         {
-            HouseData d = Parse(Kfw001SpiderForBrowser.GetData, "http://yw.kfw001.com/rent/1.html",
+            HouseData d = Pages.Parse(Kfw001SpiderForBrowser.GetData, "http://yw.kfw001.com/rent/1.html",
                 "<div>当前位置：<a>首页</a> &gt;<a>义乌</a> &gt;<a>出租</a> &gt;<a>稠城</a></div><div class=\"textarea fr\">"
                 + "<h1 class=\"f20 fea5504 fl title\">义乌两房</h1><span>租金：1500元/月</span><span>面积：90m²</span>"
                 + "<span>户型：3室2厅1卫</span><span>楼层：6/18F</span><span>小区名称：阳光小区</span><span>地址：人民路1号</span>"
@@ -196,7 +187,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void P0577home()
         {
-            HouseData d = Parse(P0577homeSpiderForBrowser.GetData, "http://rent.0577home.net/detail/1.html",
+            HouseData d = Pages.Parse(P0577homeSpiderForBrowser.GetData, "http://rent.0577home.net/detail/1.html",
                 "<div class=\"main_title\">鹿城两房</div><table><tr><td>租金：1500元/月</td></tr><tr><td>面积：80㎡</td></tr>"
                 + "<tr><td>户型：2室1厅</td></tr><tr><td>小区：阳光小区[鹿城]</td></tr><tr><td>地址：人民路1号</td></tr>"
                 + "<tr><td>装修：精装</td></tr><tr><td>朝向：南</td></tr><tr><td>配套：床,空调</td></tr></table><div class=\"appBox\"></div>"
@@ -212,7 +203,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void P21918()
         {
-            HouseData d = Parse(P21918SpiderForBrowser.GetData, "http://www.21918.com/house/1.html",
+            HouseData d = Pages.Parse(P21918SpiderForBrowser.GetData, "http://www.21918.com/house/1.html",
                 "<div class=\"AgentIndex_Basic\"><h1>常熟两房</h1></div><div class=\"AgentAvatar\">张三</div><div class=\"Ant_Right\"><ul>"
                 + "<li>租金：1500元/月</li><li>面积：80㎡</li><li>房型：2室1厅</li><li>楼层：5/6</li><li>小区：阳光小区</li>"
                 + "<li>地址：虞山路1号 <a>地图</a></li><li>装修：精装</li><li>朝向：南</li><li>房龄：2005年</li></ul>"
@@ -229,7 +220,7 @@ namespace wex_Other1.Tests
         public void P577888()
         {
             // the floor cells need 20 characters before their value to be cut right
-            HouseData d = Parse(P577888SpiderForBrowser.GetData, "http://www.577888.com/hack/view.asp?id=1",
+            HouseData d = Pages.Parse(P577888SpiderForBrowser.GetData, "http://www.577888.com/hack/view.asp?id=1",
                 "<table id=\"beprint\"><tr><td>价格：</td><td>2000元/月</td></tr><tr><td>面积：</td><td>80㎡</td></tr>"
                 + "<tr><td>户 型：</td><td>2室1厅</td></tr><tr><td>所在楼层：</td><td colspan=\"3\">5</td></tr>"
                 + "<tr><td>楼层总数：</td><td colspan=\"3\">18</td></tr><tr><td>区域地段：</td><td>鹿城\t新城</td></tr>"
@@ -247,7 +238,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void P5khouse()
         {
-            HouseData d = Parse(P5khouseSpiderForBrowser.GetData, "http://www.5khouse.com/house/1.html?id=1&wymc=%E9%B9%BF%E5%9F%8E",
+            HouseData d = Pages.Parse(P5khouseSpiderForBrowser.GetData, "http://www.5khouse.com/house/1.html?id=1&wymc=%E9%B9%BF%E5%9F%8E",
                 "<div class=\"title\"><h1>鹿城两房</h1></div><div class=\"jg\">￥1500元/月<ul><li>面积：80㎡</li><li>户型：2室1厅</li>"
                 + "<li>楼层：5/18</li><li>小区：阳光小区(<a>房源</a><a>相册</a><a>行情</a>)</li><li>地址：人民路1号(在大地图上查看)</li>"
                 + "<li>装修情况：精装</li><li>朝向：南</li><li>年代：2005年</li><li>配置：<span>床,空调</span></li></ul>"
@@ -262,7 +253,7 @@ namespace wex_Other1.Tests
         [Fact]
         public void Qz0570()
         {
-            HouseData d = Parse(Qz0570SpiderForBrowser.GetData, "http://www.0570.com/cz/czdetail.php?id=1",
+            HouseData d = Pages.Parse(Qz0570SpiderForBrowser.GetData, "http://www.0570.com/cz/czdetail.php?id=1",
                 "<meta name=\"keywords\" content=\"衢州两房,出租\"><table><tr><td>租金：</td><td>800元/月</td></tr>"
                 + "<tr><td>面积：<font>60</font>㎡</td></tr><tr><td>户型：2室1厅1卫</td><td>其它</td></tr>"
                 + "<tr><td>楼层：总6层，在3层</td><td>朝向南</td></tr><tr><td>详细地址：柯城区-人民路1号</td></tr>"

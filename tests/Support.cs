@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using HouseClient;
 using HouseClient.WebInfoExtracter;
 using Xunit;
 
@@ -117,6 +118,18 @@ namespace wex_Other1.Tests
             context.HtmlDocument = Openlab.Utils.Html.HtmlDocument.Create(html);
             context.Encoding = Encoding.UTF8;
             return context;
+        }
+
+        /// <summary>
+        /// Runs a parser's static GetData on a browser context. DataType and RentType start out of
+        /// range, so a value the parser fails to set can't pass.
+        /// </summary>
+        public static HouseData Parse(Action<CollectContext, HouseData> getData, string url, string html)
+        {
+            HouseData data = new HouseData { DataType = (HouseDataType)(-1) };
+            data.RentData.RentType = (RentType)(-1);
+            getData(Browser(url, html), data);
+            return data;
         }
 
         /// <summary>Runs a spider's crawl, as the host does.</summary>
