@@ -148,8 +148,10 @@ namespace wex_Other1.Tests
                 site.Add(List, "<table bgcolor=\"#ababad\">" + Row(A("show.asp?id=1", "两室"), "<font color=\"red\">5月6</font>")
                     + Row("<img src=\"tuijian.gif\">" + A("show.asp?id=9", "推荐"), "<font>5月6</font>")
                     + "</table><input name='pagecode' value='a b'><input name='go'>");
-                // The second list request carries the number of the page just read (page=1).
-                site.Add(List + "&pagecode=a+b&page=1", "<table bgcolor=\"#ababad\">" + Row(A("/show.asp?id=2", "三室"), "<font>2014-05-07</font>") + "</table>");
+                // The second list request asks for page=2; page=1 is the start page again.
+                site.Add(List + "&pagecode=a+b&page=1", "<table bgcolor=\"#ababad\">" + Row(A("show.asp?id=1", "两室"), "<font color=\"red\">5月6</font>")
+                    + "</table><input name='pagecode' value='a b'><input name='go'>");
+                site.Add(List + "&pagecode=a+b&page=2", "<table bgcolor=\"#ababad\">" + Row(A("/show.asp?id=2", "三室"), "<font>2014-05-07</font>") + "</table>");
                 site.Add("http://www.9ihome.com/show.asp?id=1", Doc("两室一厅"));
                 site.Add("http://www.9ihome.com/show.asp?id=2", Doc("三室一厅"));
                 List<RemindHouseInfo> infos = Pages.Crawl<F9ihomeHouseSpider>(SpiderType.Rent);

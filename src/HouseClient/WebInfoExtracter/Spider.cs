@@ -44,9 +44,8 @@ namespace HouseClient.WebInfoExtracter
             NextpageInit(listpager);
             HashSet<string> visited = new HashSet<string>();
             string url = listpager.ListPageStartUrl;
-            while (!string.IsNullOrEmpty(url) && visited.Add(url) && listpager.CurrPageNO < MaxPageCount)
+            while (!string.IsNullOrEmpty(url) && visited.Add(url))
             {
-                listpager.CurrPageNO++;
                 listpager.CurrPageUrl = url;
                 try
                 {
@@ -67,17 +66,23 @@ namespace HouseClient.WebInfoExtracter
                 {
                     infos.Add(GetInfo(info));
                 }
+                if (listpager.CurrPageNO >= MaxPageCount)
+                {
+                    break;
+                }
+                // GetNextPageUrl 看到的是它要构造的那一页的页号
+                listpager.CurrPageNO++;
                 url = GetNextPageUrl(listpager);
             }
             return infos;
         }
 
         /// <summary>
-        /// 根据查询条件初始化列表信息：清空上一次的分页
+        /// 根据查询条件初始化列表信息：从第1页开始
         /// </summary>
         protected virtual void NextpageInit(Listpager listpager)
         {
-            listpager.CurrPageNO = 0;
+            listpager.CurrPageNO = 1;
             listpager.CurrPageUrl = string.Empty;
         }
 
