@@ -199,9 +199,8 @@ namespace HouseClient.WebInfoExtracter.Website
             else
             {
                 // Text with no minute, hour or day unit is treated as an absolute date with a
-                // two-digit year and gets "20" in front. It uses output, not input, so it depends
-                // on what the failed TrySubString1 calls leave in it.
-                output = "20" + output;
+                // two-digit year and gets "20" in front.
+                output = "20" + input;
             }
             return output;
         }

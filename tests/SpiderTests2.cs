@@ -148,16 +148,19 @@ namespace wex_Other1.Tests
                 site.Add(root + first, "<table><tbody class=\"threadlist\">" + string.Format(row, 1, "两室", "半小时前", "tr3")
                     + string.Format(row, 9, "置顶", "1天前", "tr2") + string.Format(row, 2, "三室", "两天前", "tr3")
                     + "</tbody></table><a href=\"2/\">下一页</a>");
-                site.Add(root + "2/", "<table><tbody class=\"threadlist\">" + string.Format(row, 3, "四室", "3小时前", "tr3") + "</tbody></table>");
-                foreach (int n in new[] { 1, 2, 3 })
+                site.Add(root + "2/", "<table><tbody class=\"threadlist\">" + string.Format(row, 3, "四室", "3小时前", "tr3")
+                    + string.Format(row, 4, "五室", "13-05-06", "tr3") + "</tbody></table>");
+                foreach (int n in new[] { 1, 2, 3, 4 })
                 {
                     site.Add(root + n + ".html", "<div class=\"info_title\"><h1>详" + n + "</h1></div>");
                 }
                 List<RemindHouseInfo> infos = Pages.Crawl<TibooSpider>(type);
-                Assert.Equal(3, infos.Count);
+                Assert.Equal(4, infos.Count);
                 Check(infos[0], root + "1.html", "两室", null, "详1", dataType);
                 Check(infos[1], root + "2.html", "三室", null, "详2", dataType);
                 Check(infos[2], root + "3.html", "四室", null, "详3", dataType);
+                // a two-digit-year date gets "20" in front
+                Check(infos[3], root + "4.html", "五室", new DateTime(2013, 5, 6), "详4", dataType);
                 Ago(TimeSpan.FromMinutes(30), infos[0].PublishTime);
                 Ago(TimeSpan.FromDays(2), infos[1].PublishTime);
                 Ago(TimeSpan.FromHours(3), infos[2].PublishTime);
