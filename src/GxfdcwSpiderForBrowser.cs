@@ -173,7 +173,8 @@ namespace HouseClient.WebInfoExtracter.Website
                 string hasb = string.Empty;
                 if (FFHelper.TrySubString1(house_info, "配套：", "</tr>", out hasb))
                 {
-                    data.RentData.HouseHave.AddRange(hasb.Split(' '));
+                    hasb = FFHelper.ClearHTML(hasb);
+                    data.RentData.HouseHave.AddRange(hasb.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 }
                 #endregion
 

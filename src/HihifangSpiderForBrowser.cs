@@ -180,9 +180,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 string havb = string.Empty;
                 if (FFHelper.TrySubString1(context.Html, "配套设施：", "</li>", out havb))
                 {
-                    // Facilities are split on single spaces, so repeated spaces produce empty
-                    // entries in the list.
-                    data.RentData.HouseHave.AddRange(havb.Split(' '));
+                    data.RentData.HouseHave.AddRange(havb.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 }
                 #endregion
 
@@ -198,10 +196,9 @@ namespace HouseClient.WebInfoExtracter.Website
                 #endregion
 
                 #region 图片
-                // The element returned for "hxt" is passed as the ref argument to the lookup
-                // below, which can overwrite it before the images are read.
+                // The images are read from the "conbox" div inside the "hxt" section.
                 HtmlElement he44 = context.HtmlDocument.GetElementById("hxt");
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id,
+                if (OpenlabHtmlHelper.TryGetHtmlElement(he44, TryGetHEByTagEnum.ClassContains,
                     "div", "conbox", ref he44))
                 {
                     foreach (HtmlElement he in he44.GetElementsByTagName("img"))

@@ -55,7 +55,7 @@ namespace HouseClient.WebInfoExtracter.Website
             //<span><span class="tel"></span><a href="http://www.hualongxiang.com/house_chuzu/plus/view.php?aid=27892">凤凰山下整租 宝源时代广场3房孔雀园小区 道路宽敞交通便利</a> </span>
             //<span class="right_text"><i class="icon_eye"></i><span>72</span></span>
             //               <div class="text_content">孔雀园74号楼 拉萨最早的商品房,人气超高,杠杠的,主卧有百度,有电视,可做饭,安静.</div>
-            if (context.PageUrl.Contains("esf"))
+            if (context.PageUrl.Contains("esf") || context.PageUrl.Contains("loupan"))
             {
                 data.DataType = HouseDataType.Sell;
             }
@@ -66,7 +66,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
 
             string titlehtml = string.Empty;
-            if (FFHelper.TrySubString1(context.Html, "left_title icon", "</span>", out titlehtml))
+            if (FFHelper.TrySubString1(context.Html, "left_title icon", "</a>", out titlehtml))
             {
                 // Keeps what follows the ">" found by TrySubString3, so the title text after the
                 // last tag remains, before ClearHTML strips the rest.
@@ -105,21 +105,22 @@ namespace HouseClient.WebInfoExtracter.Website
 
 
             //租金或售价
+            // The label may sit in its own <li>, so the end is looked for past its closing tag.
             string pricehtml = string.Empty;
-            if (FFHelper.TrySubString1(temphtml, "租金：", "</li>", out pricehtml))
+            if (FFHelper.TrySubString1(temphtml, "租金：", 5, "</li>", out pricehtml))
             {
                 PerDataExtracter.TryParsePrice(pricehtml, ref data);
             }
             // When both "租金：" and "售价：" match, the sale price is parsed last and so overrides the
             // rent.
-            if (FFHelper.TrySubString1(temphtml, "售价：", "</li>", out pricehtml))
+            if (FFHelper.TrySubString1(temphtml, "售价：", 5, "</li>", out pricehtml))
             {
                 PerDataExtracter.TryParsePrice(pricehtml, ref data);
             }
 
             //面积
             string buildareahtml = string.Empty;
-            if (FFHelper.TrySubString1(temphtml, "面积：", "</span>", out buildareahtml))
+            if (FFHelper.TrySubString1(temphtml, "面积：", "</li>", out buildareahtml))
             {
                 PerDataExtracter.TryParseBuildArea(buildareahtml, ref data);
 
@@ -127,14 +128,14 @@ namespace HouseClient.WebInfoExtracter.Website
 
             //户型
             string housetypehtml = string.Empty;
-            if (FFHelper.TrySubString1(temphtml, "户型：", "</span>", out housetypehtml))
+            if (FFHelper.TrySubString1(temphtml, "户型：", "</li>", out housetypehtml))
             {
                 PerDataExtracter.TryParseHouseType1(housetypehtml, ref data);
             }
 
             //楼层
             string floorhtml = string.Empty;
-            if (FFHelper.TrySubString1(temphtml, "楼层：", "</span>", out floorhtml))
+            if (FFHelper.TrySubString1(temphtml, "楼层：", "</li>", out floorhtml))
             {
                 PerDataExtracter.TryParseHouseFloor(floorhtml, ref data);
             }
@@ -212,17 +213,17 @@ namespace HouseClient.WebInfoExtracter.Website
             {
 
                 string xiuhtml = string.Empty;
-                if (FFHelper.TrySubString1(temphtml, "装修：", "</span>", out xiuhtml))
+                if (FFHelper.TrySubString1(temphtml, "装修：", "</li>", out xiuhtml))
                 {
                     data.FitmentType = FFHelper.ClearHTML(xiuhtml);
                 }
                 string yearhtml = string.Empty;
-                if (FFHelper.TrySubString1(temphtml, "年代：", "</span>", out yearhtml))
+                if (FFHelper.TrySubString1(temphtml, "年代：", "</li>", out yearhtml))
                 {
                     data.HouseAge = PerDataExtracter.ParseHouseYear(yearhtml);
                 }
                 string chaohtml = string.Empty;
-                if (FFHelper.TrySubString1(temphtml, "朝向：", "</span>", out chaohtml))
+                if (FFHelper.TrySubString1(temphtml, "朝向：", "</li>", out chaohtml))
                 {
                     data.HouseOri = FFHelper.ClearHTML(chaohtml);
                 }

@@ -169,12 +169,12 @@ namespace HouseClient.WebInfoExtracter.Website
                     data.Content = divElement.HTML.ClearStrings("房源描述");
                 }
 
-                // When either div exists, all img tags in the whole document are collected, not
-                // only those inside the div. Their src values are stored unresolved.
+                // The img tags inside the first of the two divs that exists are collected. Their
+                // src values are stored unresolved.
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fyms", ref divElement) ||
                     OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fytp_list", ref divElement))
                 {
-                    var imgList = context.HtmlDocument.GetElementsByTagName("img");
+                    var imgList = divElement.GetElementsByTagName("img");
                     foreach (HtmlElement imgElement in imgList)
                     {
                         HouseImage image = new HouseImage();

@@ -109,15 +109,15 @@ namespace wex_Other1.Tests
             HouseData d = Pages.Parse(GxfdcwSpiderForBrowser.GetData, "http://www.gxfdcw.com/a/1.html",
                 "<img src=\"/images/zflogo.jpg\"><div class=\"pLR10\"><h1>南宁两房</h1></div><table class=\"house_info\">"
                 + "<tr><td>租金：<span>1500</span>元/月</td></tr><tr><td>面积：80㎡</td><td>户型：2室1厅1卫</td></tr>"
-                + "<tr><td>装修：精装</td><td>楼层：5/18</td></tr><tr><td>朝向：南</td></tr><tr><td>配套：床 空调</td></tr>"
+                + "<tr><td>装修：精装</td><td>楼层：5/18</td></tr><tr><td>朝向：南</td></tr><tr><td>配套：</td><td><span>床</span>  <span>空调</span></td></tr>"
                 + "<tr><td>整租</td></tr><tr><td>区域：青秀区</td><td>类型：住宅</td></tr><tr><td>小区：阳光小区(东区)</td></tr>"
                 + "<tr><td>地址：民族大道1号(地图)</td></tr></table><ul class=\"de_pople\"><li>姓名：张三</li><li>电话：13800000000</li>"
                 + "</ul><div class=\"clearfix\"></div><div class=\"FangyuanCon imageauto\">好房<img src=\"/p/1.jpg\"></div>");
             Core(d, HouseDataType.Rent, "南宁两房", 1500, 80, "2/1/1", "5/18");
             Place(d, "青秀区", "", "阳光小区", "民族大道1号", "张三", "13800000000");
             Assert.Equal(RentType.Whole, d.RentData.RentType);
-            // the facilities are split as cut, cell end included; image URLs are kept as written
-            Browser(d, "精装", "南", 0, "床|空调</td>", "好房", "/p/1.jpg");
+            // image URLs are kept as written
+            Browser(d, "精装", "南", 0, "床|空调", "好房", "/p/1.jpg");
         }
 
         [Fact]
@@ -129,10 +129,12 @@ namespace wex_Other1.Tests
                 + "<li>地址：民族大道1号</li><li>电话：<b class=\"tel2 arial\">13800000000</b></li><li>装修程度：精装</li>"
                 + "<li>朝向：南</li></ul></div><a href=\"/help.php?t=promise\"></a><span>联系人:</span><span>张三</span>"
                 + "<li>配套设施：床 空调</li><div class=\"green-round-menu\"></div>"
-                + "<div id=\"conbox\" class=\"conbox imageauto\">好房<img src=\"/p/1.jpg\"></div><div id=\"hxt\"></div>");
+                + "<div id=\"conbox\" class=\"conbox imageauto\">好房<img src=\"/p/1.jpg\"></div>"
+                + "<div id=\"hxt\"><div class=\"conbox\"><img src=\"/p/2.jpg\"></div></div>");
             Core(d, HouseDataType.Rent, "青秀两房", 1500, 80, "2/1/0", "5/18");
             Place(d, "青秀", "", "阳光小区", "民族大道1号", "张三", "13800000000");
-            Browser(d, "精装", "南", 0, "床|空调", "好房", "http://www.hihifang.com/p/1.jpg");
+            // the pictures come from the floor-plan section only
+            Browser(d, "精装", "南", 0, "床|空调", "好房", "http://www.hihifang.com/p/2.jpg");
         }
 
         [Fact]
@@ -151,6 +153,20 @@ namespace wex_Other1.Tests
             Place(d, "成都", "武侯", "现代城", "人民路1号", "张三", "13800000000");
             // only the site's own images
             Browser(d, "精装", "南", 2007, "", Desc, "http://img.hualongxiang.com/1.jpg");
+
+            // the sample layout: a new-house sale page, each label in its own span, the price label in its own li
+            d = Pages.Parse(HualongxiangSpiderForBrowser.GetData, "http://www.hualongxiang.com/loupan/detail_0_0/218.html",
+                "<ul class=\"fr house_detail\"><li class=\"state\">售价：</li><li><span>48</span>万</li>"
+                + "<li><span class=\"state\">面积：</span><span>65</span>㎡</li><li><span class=\"state\">户型：</span><span>2室1厅</span></li>"
+                + "<li><span class=\"state\">楼层：</span><span>6/18</span></li><li><span class=\"state\">装修：</span>精装</li>"
+                + "<li><span class=\"state\">年代：</span>2007年</li><li><span class=\"state\">朝向：</span>南</li><li class=\"oc tac mb15\"></li></ul>");
+            Core(d, HouseDataType.Sell, "", 48, 65, "2/1/0", "6/18");
+            Browser(d, "精装", "南", 2007, "", "", "");
+            // a rent title after an empty phone-icon span
+            d = Pages.Parse(HualongxiangSpiderForBrowser.GetData, "http://www.hualongxiang.com/house_chuzu/detail_0_0/27892.html",
+                "<div class=\"left_title icon\"><span><span class=\"tel\"></span><a href=\"#\">凤凰山下整租</a> </span></div>");
+            Assert.Equal(HouseDataType.Rent, d.DataType);
+            Assert.Equal("凤凰山下整租", d.Title);
         }
 
         [Fact]
@@ -178,7 +194,7 @@ namespace wex_Other1.Tests
                 + "<h1 class=\"f20 fea5504 fl title\">义乌两房</h1><span>租金：1500元/月</span><span>面积：90m²</span>"
                 + "<span>户型：3室2厅1卫</span><span>楼层：6/18F</span><span>小区名称：阳光小区</span><span>地址：人民路1号</span>"
                 + "<span>装修：精装</span><span>建筑年代：2005年</span><span>朝向：南&nbsp;</span></div>"
-                + "<div class=\"fyms\">房源描述好房<img src=\"/p/1.jpg\"></div><b class=\"k\">张三</b><dd class=\"mt\">电话：13800000000</dd>");
+                + "<div class=\"fyms\">房源描述好房<img src=\"/p/1.jpg\"></div><img src=\"/logo.gif\"><b class=\"k\">张三</b><dd class=\"mt\">电话：13800000000</dd>");
             Core(d, HouseDataType.Rent, "义乌两房", 1500, 90, "3/2/1", "6/18");
             Place(d, "稠城", "", "阳光小区", "人民路1号", "张三", "13800000000");
             Browser(d, "精装", "南", 2005, "", "<div class=\"fyms\">好房<img src=\"/p/1.jpg\"></div>", "/p/1.jpg");
