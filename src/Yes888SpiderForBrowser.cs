@@ -48,7 +48,10 @@ namespace HouseClient.WebInfoExtracter.Website
             // Starts from the full page so that parsing still works when the "img_nav" marker is
             // missing; when it is found, the text before it is dropped.
             string divContent = context.Html;
-            FFHelper.TrySubString1(context.Html, "\"img_nav\"", "", out divContent);
+            if (!FFHelper.TrySubString1(context.Html, "\"img_nav\"", "", out divContent))
+            {
+                divContent = context.Html;
+            }
 
             //标题
             string temp = string.Empty;

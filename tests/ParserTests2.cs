@@ -257,12 +257,12 @@ namespace wex_Other1.Tests
         [Fact]
         public void Yes888()
         {
-            HouseData d = Pages.Parse(Yes888SpiderForBrowser.GetData, "http://www.yes888.com/sale/1.html",
-                "<div class=\"img_nav\"></div><span style=\"font-weight:bold\">三室出售</span><table><tr><td>总价：90万</td><td>面积：130㎡</td>"
+            const string Page = "<div class=\"img_nav\"></div><span style=\"font-weight:bold\">三室出售</span><table><tr><td>总价：90万</td><td>面积：130㎡</td>"
                 + "<td>房型:3室2厅2卫</td></tr><tr><td>房屋区域：</td><td>城东</td><td>路段：</td><td>东风路</td><td>房屋地址：</td><td>东风路8号</td></tr>"
                 + "<tr><td><span> 联系人：钱二</span></td><td>楼层：7/11</td><td>装修：豪装</td><td>年份：2010</td><td>朝向：</td><td>东南</td></tr>"
                 + "<tr><td>房屋卖点:</td><td>临街(联系我时，请说是在YES88看到，谢谢。)</td></tr></table>"
-                + "<div>联系电话：<img src=\"/tel/1.gif\"></div><img onload=\"initimg(this)\" src=\"/photo/1.jpg\"><img src=\"/logo.gif\">");
+                + "<div>联系电话：<img src=\"/tel/1.gif\"></div><img onload=\"initimg(this)\" src=\"/photo/1.jpg\"><img src=\"/logo.gif\">";
+            HouseData d = Pages.Parse(Yes888SpiderForBrowser.GetData, "http://www.yes888.com/sale/1.html", Page);
             Assert.Equal(HouseDataType.Sell, d.DataType);
             Assert.Equal("三室出售", d.Title);
             Assert.Equal(90f, d.Price);
@@ -279,6 +279,10 @@ namespace wex_Other1.Tests
             Assert.Equal("东南", d.HouseOri);
             Assert.Equal("临街", d.Content);
             Assert.Equal("http://www.yes888.com/photo/1.jpg", Join(d.Images));
+            // without the img_nav marker the whole page is read
+            d = Pages.Parse(Yes888SpiderForBrowser.GetData, "http://www.yes888.com/sale/1.html", Page.Replace("\"img_nav\"", ""));
+            Assert.Equal("三室出售", d.Title);
+            Assert.Equal(90f, d.Price);
         }
 
         [Fact]
