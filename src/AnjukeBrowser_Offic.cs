@@ -106,11 +106,11 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (wyAndComms.Length > 1)
                         data.CommName = wyAndComms[1];
                 }
-                // The street address is whatever follows the first "]". Brackets, the map label,
-                // ";" and full-width parentheses are stripped from it.
+                // The street address is whatever follows the first "]". The map label, ";" and
+                // round, square and full-width brackets are stripped from it.
                 if (FFHelper.TrySubString1(address, "]", "", out wyAndCommAddress))
                 {
-                    data.Address = FFHelper.ClearStrings(wyAndCommAddress, "(", "地图", ")", ";", "（","）");
+                    data.Address = FFHelper.ClearStrings(wyAndCommAddress, "(", "地图", ")", ";", "（","）", "[", "]");
                 }
             }
             #endregion

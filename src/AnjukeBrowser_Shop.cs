@@ -115,7 +115,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 // separators are removed.
                 if (FFHelper.TrySubString1(areaName, "]", "", out markAddrStr))
                 {
-                    data.Address = FFHelper.ClearStrings(markAddrStr, "(", "地图", ")",";");
+                    data.Address = FFHelper.ClearStrings(markAddrStr, "(", "地图", ")",";", "[", "]");
                 }
             }
 

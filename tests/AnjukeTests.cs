@@ -127,6 +127,11 @@ namespace wex_Other1.Tests
             Assert.Equal("138 0000 0000", d.CustomerData.CustomerTel);
             Assert.Equal("http://pic1.ajkimg.com/a/600x450.jpg", d.Images.Single().Image);
             Assert.Equal("http://pic1.ajkimg.com/b/600x450.jpg", d.HouseTypeImages.Single().Image);
+
+            // a crumb bar of two links sets no place, and the rest is still read
+            d = Set("http://xm.anjuke.com/prop/view/1", "<div class=\"p_1180 p_crumbs\"><a>厦门</a><a>厦门二手房</a></div><h3 class=\"fl\">三房</h3>");
+            Assert.Equal("三房", d.Title);
+            Assert.Equal("", d.Wymc);
         }
 
         private static string ShopPage(string crumb, string price)
@@ -194,10 +199,12 @@ namespace wex_Other1.Tests
             Assert.Equal("<div class=\"pandect\">景观好</div>", d.Content);
             Assert.Equal("http://cs.xzl.anjuke.com/o/1.jpg", d.Images.Single().Image);
 
-            d = Set("http://cs.xzl.anjuke.com/zu/1", OfficePage(Crumb("crumb", "写字楼出租"), "<li><em class=\"price_new_sma\">4元/平米/天</em></li>"));
+            // a map label in square brackets, as in the sample layout
+            d = Set("http://cs.xzl.anjuke.com/zu/1", OfficePage(Crumb("crumb", "写字楼出租"), "<li><em class=\"price_new_sma\">4元/平米/天</em></li>").Replace("（地图）", "[地图]"));
             Assert.Equal(HouseDataType.Rent, d.DataType);
             Assert.Equal(HouseDataSubType.Offic, d.SubType);
             Assert.Equal(4f, d.Price);
+            Assert.Equal("开利路1号", d.Address);
         }
     }
 }

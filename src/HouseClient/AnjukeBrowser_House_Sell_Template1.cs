@@ -38,11 +38,14 @@ namespace HouseClient
             if (hep_1180 != null)
             {
                 List<HtmlElement> hes = hep_1180.GetElementsByTagName("a");
-                // The last three links of the crumb bar are read as column, community and area, so
-                // the bar must hold at least three links or the index goes below zero and throws.
-                data.Wymc = hes[hes.Count - 3].Text.Trim();
-                data.CommName = hes[hes.Count - 2].Text.Trim();
-                data.AreaName = hes[hes.Count - 1].Text.Trim();
+                // The last three links of the crumb bar are read as column, community and area; a
+                // bar with fewer links sets none of them.
+                if (hes.Count >= 3)
+                {
+                    data.Wymc = hes[hes.Count - 3].Text.Trim();
+                    data.CommName = hes[hes.Count - 2].Text.Trim();
+                    data.AreaName = hes[hes.Count - 1].Text.Trim();
+                }
             }
 
             //售价,面积,房型,楼层,装修,朝向,建筑年,地址
