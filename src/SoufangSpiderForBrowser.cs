@@ -23,9 +23,7 @@ namespace HouseClient.WebInfoExtracter.Website
             HtmlElement contentEle = null;
             if (DotNetHtmlHelper.TryGetTopElementByClass(browser.Document, "div", "house-detail", ref contentEle))
             {
-                // The second lookup searches contentEle.Document, which is the whole page rather
-                // than the house-detail element.
-                if (DotNetHtmlHelper.TryGetTopElementByClass(contentEle.Document, "div", "bd", ref contentEle))
+                if (DotNetHtmlHelper.TryGetTopElementByClass(contentEle, "div", "bd", ref contentEle))
                 {
                     Content = contentEle.InnerHtml;
                 }
@@ -140,9 +138,7 @@ namespace HouseClient.WebInfoExtracter.Website
             HtmlElement videoEle = null;
             if (DotNetHtmlHelper.TryGetTopElementByClass(browser.Document, "ul", "pic-info", ref videoEle))
             {
-                // Once the pic-info list exists, every li on the page is passed to AddPicture, not
-                // only the items inside that list.
-                HtmlElementCollection lis = browser.Document.GetElementsByTagName("li");
+                HtmlElementCollection lis = videoEle.GetElementsByTagName("li");
                 foreach (HtmlElement ele in lis)
                 {
                     AddPicture(ele);
