@@ -141,7 +141,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 if (FFHelper.TrySubString1(dataString, "设施：", "</li>", out houseHave))
                 {
                     houseHave = FFHelper.ClearHTML(houseHave);
-                    data.RentData.HouseHave.AddRange(houseHave.Split(' '));
+                    data.RentData.HouseHave.AddRange(houseHave.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 }
 
                 HtmlElement descDiv = null;

@@ -210,9 +210,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (FFHelper.TrySubString1(sInfo, "设施：", "</li>", out sItem))
                     {
                         sItem = FFHelper.ClearHTML(sItem);
-                        // Facilities are split on single spaces, so runs of spaces add empty
-                        // entries to the list.
-                        data.RentData.HouseHave.AddRange(sItem.Split(' '));
+                        data.RentData.HouseHave.AddRange(sItem.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     }
                 }
                 #endregion

@@ -81,10 +81,11 @@ namespace HouseClient.WebInfoExtracter.Website
             int inttmp = 0;
             if (WebInfoExtracter.FFHelper.TrySubString1(tmpStr, "所在楼层：", 20, "</td>", out proFloor))
             {
-                // The floor is preset to -1, but int.TryParse writes 0 on failure, so a
-                // non-numeric floor is stored as 0.
-                inttmp = -1;
-                int.TryParse(WebInfoExtracter.FFHelper.ClearHTML(proFloor), out inttmp);
+                // A non-numeric floor is stored as -1.
+                if (!int.TryParse(WebInfoExtracter.FFHelper.ClearHTML(proFloor), out inttmp))
+                {
+                    inttmp = -1;
+                }
                 data.HouseFloor.ProFloor = inttmp;
             }
 
@@ -92,8 +93,10 @@ namespace HouseClient.WebInfoExtracter.Website
             string floorNum = string.Empty;
             if (WebInfoExtracter.FFHelper.TrySubString1(tmpStr, "楼层总数：", 20, "</td>", out floorNum))
             {
-                inttmp = -1;
-                int.TryParse(WebInfoExtracter.FFHelper.ClearHTML(floorNum), out inttmp);
+                if (!int.TryParse(WebInfoExtracter.FFHelper.ClearHTML(floorNum), out inttmp))
+                {
+                    inttmp = -1;
+                }
                 data.HouseFloor.FloorNum = inttmp;
             }
 

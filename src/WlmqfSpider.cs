@@ -340,13 +340,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 string houseHave = string.Empty;
                 if (FFHelper.TrySubString1(dataString, "配套设施：", "</li>", out houseHave))
                 {
-                    // The facilities are split on single spaces, so repeated spaces produce empty
-                    // entries in HouseHave.
                     if (houseHave.Contains(">"))
                     {
                         FFHelper.TrySubString1(houseHave, ">", "<", out houseHave);
                     }
-                    data.RentData.HouseHave.AddRange(houseHave.Split(' '));
+                    data.RentData.HouseHave.AddRange(houseHave.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 }
 
                 HtmlElement divElement = null;
