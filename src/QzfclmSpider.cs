@@ -70,11 +70,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     foreach (HtmlElement tableEle in tableHeadSpanEle.GetElementsByTagName("tr"))
                     {
-                        // Assumes every row has at least 8 cells. A shorter row throws on
-                        // tdList[1] or tdList[7].
+                        // A listing row has at least 8 cells; a shorter header or spacer row is
+                        // skipped.
                         List<HtmlElement> tdList = tableEle.GetElementsByTagName("td");
                         HtmlElement aEle = null;
-                         if (OpenlabHtmlHelper.TryGetTopHtmlElement(tdList[1], @"a", ref aEle))
+                         if (tdList.Count >= 8 && OpenlabHtmlHelper.TryGetTopHtmlElement(tdList[1], @"a", ref aEle))
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = FFHelper.GetAbsoluteUrl(aEle.GetAttributeString("href", "").Trim(), listpager.RootUrl);

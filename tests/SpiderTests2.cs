@@ -107,7 +107,8 @@ namespace wex_Other1.Tests
             const string start = "http://www.qzfclm.com/cs/?infotype=%B8%F6%C8%CB";
             using (FakeSite site = new FakeSite("gb2312"))
             {
-                site.Add(start, "<table bgcolor=\"#f4f4f4\">" + string.Format(row, 1, "两室", Date) + string.Format(row, 9, "无日期", "") + "</table>");
+                // a spacer row with one cell is skipped
+                site.Add(start, "<table bgcolor=\"#f4f4f4\"><tr><td></td></tr>" + string.Format(row, 1, "两室", Date) + string.Format(row, 9, "无日期", "") + "</table>");
                 site.Add(start + "&PageNo=2", "<table bgcolor=\"#f4f4f4\">" + string.Format(row, 2, "三室", "2014-05-07") + "</table>");
                 foreach (int n in new[] { 1, 2 })
                 {
