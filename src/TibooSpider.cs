@@ -103,9 +103,8 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (!trs[trIndex].CssClass.ContainsString("tr3")) { continue; }
                     int timeTrIndex = trIndex +1;
                     List<HtmlElement> aTags = trs[trIndex].GetElementsByTagName("a");
+                    if (aTags == null || aTags.Count < 2) { continue; }
                     RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
-                    // aTags[1] is read without a count check here (the sell variant skips rows
-                    // with fewer than two links), so a short row would throw.
                     info.PageURL = aTags[1].GetAttributeString("href", string.Empty).Trim().GetAbsoluteUrl(listpager.RootUrl);
                     info.Title = aTags[1].Text.Trim();
 

@@ -149,7 +149,8 @@ namespace wex_Other1.Tests
                 site.Add(root + first, "<table><tbody class=\"threadlist\">" + string.Format(row, 1, "两室", "半小时前", "tr3")
                     + string.Format(row, 9, "置顶", "1天前", "tr2") + string.Format(row, 2, "三室", "两天前", "tr3")
                     + "</tbody></table><a href=\"2/\">下一页</a>");
-                site.Add(root + "2/", "<table><tbody class=\"threadlist\">" + string.Format(row, 3, "四室", "3小时前", "tr3")
+                // a tr3 row with one link is skipped
+                site.Add(root + "2/", "<table><tbody class=\"threadlist\"><tr class=\"tr3\"><td><a href=\"8.html\">x</a></td></tr>" + string.Format(row, 3, "四室", "3小时前", "tr3")
                     + string.Format(row, 4, "五室", "13-05-06", "tr3") + "</tbody></table>");
                 foreach (int n in new[] { 1, 2, 3, 4 })
                 {
