@@ -214,9 +214,8 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             base.NextpageInit(listpager);
 
-            // The list URLs are on a different host from this root, so relative links from the
-            // list are resolved against this root.
-            listpager.RootUrl = "http://www.797sun.com/";
+            // Relative links from the list are resolved against the list pages' host.
+            listpager.RootUrl = "http://esf.srtong.com/";
             switch (listpager.Key.SpiderType)
             {
                 case SpiderType.Rent:

@@ -129,9 +129,9 @@ namespace wex_Other1.Tests
                 site.Add("http://esf.srtong.com/rent/list-0-0-0-0-0-5-0-0-0.html", "<div class=\"salelist_content\">"
                     + "<div class=\"div02\"><a href=\"/rent/1.html\">两室</a><span>1500元</span><div class=\"div16\"><span class=\"spread\">2分钟前</span><span class=\"bageshow\">更新</span></div></div>"
                     + "<div class=\"div02\"><a href=\"/rent/9.html\">无时间</a></div></div>");
-                site.Add("http://www.797sun.com/rent/1.html", "<div class=\"houseview\"><div class=\"t\">详1</div></div><div class=\"menu\">");
+                site.Add("http://esf.srtong.com/rent/1.html", "<div class=\"houseview\"><div class=\"t\">详1</div></div><div class=\"menu\">");
                 List<RemindHouseInfo> infos = Pages.Crawl<SrtongSpider>(SpiderType.Rent);
-                Check(Assert.Single(infos), "http://www.797sun.com/rent/1.html", "两室", null, "详1", HouseDataType.Rent);
+                Check(Assert.Single(infos), "http://esf.srtong.com/rent/1.html", "两室", null, "详1", HouseDataType.Rent);
                 Ago(TimeSpan.FromMinutes(2), infos[0].PublishTime);
             }
         }
