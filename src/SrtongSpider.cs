@@ -280,10 +280,10 @@ namespace HouseClient.WebInfoExtracter.Website
 //    <span class="clicknum">1</span><span class="times">次浏览</span>
 //</div>--截取>更新的最后小于
                         string updateTime = string.Empty;
-                        // TrySubString3 cuts the text ending at "更新" that starts after a
-                        // "</span>". In the sample above, this gives "2分钟前" once the HTML is
+                        // TrySubString3 cuts the text ending at "更新" that starts at the "spread"
+                        // span's text. In the sample above, this gives "2分钟前" once the HTML is
                         // cleared.
-                        if (FFHelper.TrySubString3(div.HTML, @"</span>", "更新", out updateTime))
+                        if (FFHelper.TrySubString3(div.HTML, "\"spread\">", "更新", out updateTime))
                         {
                             // The tags are cleared so that only the relative time text reaches the
                             // parser.

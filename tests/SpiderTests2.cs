@@ -128,11 +128,18 @@ namespace wex_Other1.Tests
             {
                 site.Add("http://esf.srtong.com/rent/list-0-0-0-0-0-5-0-0-0.html", "<div class=\"salelist_content\">"
                     + "<div class=\"div02\"><a href=\"/rent/1.html\">两室</a><span>1500元</span><div class=\"div16\"><span class=\"spread\">2分钟前</span><span class=\"bageshow\">更新</span></div></div>"
+                    + "<div class=\"div02\"><a href=\"/rent/2.html\">三室</a><div class=\"div16\"><span class=\"spread\">3小时前</span><span class=\"bageshow\">更新</span></div></div>"
                     + "<div class=\"div02\"><a href=\"/rent/9.html\">无时间</a></div></div>");
-                site.Add("http://esf.srtong.com/rent/1.html", "<div class=\"houseview\"><div class=\"t\">详1</div></div><div class=\"menu\">");
+                foreach (int n in new[] { 1, 2 })
+                {
+                    site.Add("http://esf.srtong.com/rent/" + n + ".html", "<div class=\"houseview\"><div class=\"t\">详" + n + "</div></div><div class=\"menu\">");
+                }
                 List<RemindHouseInfo> infos = Pages.Crawl<SrtongSpider>(SpiderType.Rent);
-                Check(Assert.Single(infos), "http://esf.srtong.com/rent/1.html", "两室", null, "详1", HouseDataType.Rent);
+                Assert.Equal(2, infos.Count);
+                Check(infos[0], "http://esf.srtong.com/rent/1.html", "两室", null, "详1", HouseDataType.Rent);
+                Check(infos[1], "http://esf.srtong.com/rent/2.html", "三室", null, "详2", HouseDataType.Rent);
                 Ago(TimeSpan.FromMinutes(2), infos[0].PublishTime);
+                Ago(TimeSpan.FromHours(3), infos[1].PublishTime);
             }
         }
 
