@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using Openlab.Utils.Html;
 using HouseClient;
 using HouseClient.WebInfoExtracter.Website;
@@ -90,23 +91,8 @@ namespace HouseClient.WebInfoExtracter.Website
 
                     //2014-06-20 更新==2014-06-20 12:07:07 曝光次数:171次 点击次数:12次超级好的东西超省心 
                     //取得更新时间
-                    string value = string.Empty;
-                    // Only dates in 2014, 2015 or 2016 are recognised; a listing with any other
-                    // year leaves value empty and is dropped.
-                    if (FFHelper.TrySubString1(element.Text, "2014-", "更新", out value))
-                    {
-                        // The year prefix is cut off by the search, so it is added back;
-                        // "2014-06-20 更新" yields "06-20 " and then "2014-06-20 ".
-                        value = "2014-" + value;
-                    }
-                    else if (FFHelper.TrySubString1(element.Text, "2015-", "更新", out value))
-                    {
-                        value = "2015-" + value;
-                    }
-                    else if (FFHelper.TrySubString1(element.Text, "2016-", "更新", out value))
-                    {
-                        value = "2016-" + value;
-                    }
+                    // The date in any year, up to "更新": "2014-06-20 更新" yields "2014-06-20 ".
+                    string value = Regex.Match(element.Text, @"\d{4}-[^更]*(?=更新)").Value;
                     if (!string.IsNullOrEmpty(value))
                     {
                         if (PerDataExtracter.TryParseTime(value, ref info))

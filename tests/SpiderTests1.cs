@@ -324,17 +324,19 @@ namespace wex_Other1.Tests
         {
             using (FakeSite site = new FakeSite())
             {
-                // Only 2014-2016 dates are read, so the 2013 listing is dropped.
+                // a date in any year is read
                 site.Add("http://mzhw.com/rent/list-u1.html", "<table class=\"FyList\"><tr><td class=\"info\">" + A("view-1.html", "两室")
                     + " 2014-05-06 更新</td><td class=\"info\">" + A("view-9.html", "旧") + " 2013-05-06 更新</td></tr></table>" + A("list-u2.html", "下一页"));
                 site.Add("http://mzhw.com/rent/list-u2.html", "<table id=\"FyList\"><tr><td class=\"info\">" + A("/rent/view-2.html", "三室")
                     + " 2015-05-07 08:30:00 更新</td></tr></table>");
                 site.Add("http://mzhw.com/rent/view-1.html", Doc("两室一厅"));
                 site.Add("http://mzhw.com/rent/view-2.html", Doc("三室一厅"));
+                site.Add("http://mzhw.com/rent/view-9.html", Doc("旧房"));
                 List<RemindHouseInfo> infos = Pages.Crawl<MzhwSpider>(SpiderType.Rent);
-                Assert.Equal(2, infos.Count);
+                Assert.Equal(3, infos.Count);
                 Check(infos[0], "http://mzhw.com/rent/view-1.html", "两室", May6, "两室一厅");
-                Check(infos[1], "http://mzhw.com/rent/view-2.html", "三室", new DateTime(2015, 5, 7, 8, 30, 0), "三室一厅");
+                Check(infos[1], "http://mzhw.com/rent/view-9.html", "旧", May6.AddYears(-1), "旧房");
+                Check(infos[2], "http://mzhw.com/rent/view-2.html", "三室", new DateTime(2015, 5, 7, 8, 30, 0), "三室一厅");
                 Assert.Equal(HouseDataType.Rent, infos[0].HouseData.DataType);
             }
         }
