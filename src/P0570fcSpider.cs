@@ -62,9 +62,12 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)
         {
             List<RemindHouseInfo> info = new List<RemindHouseInfo>();
-            // Assumes the page holds a "listframe" element; without one the lookup gives no
-            // element and the loop that follows fails.
+            // A page without the "listframe" element (an empty or error page) has no listing.
             HtmlElement listframeM = listpager.CurrPageHtmlDoc.GetElementById("listframe");
+            if (listframeM == null)
+            {
+                return info;
+            }
             foreach (HtmlElement child in listframeM.GetElementsByTagName("div"))
             {
                 if (!WebInfoExtracter.FFHelper.EqualsString(child.CssClass, "conf"))
