@@ -61,8 +61,10 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             List<RemindHouseInfo> infoList = new List<RemindHouseInfo>();
 
-            // Assumes a "mainn" element exists; without it the call fails on a null reference.
+            // A page without the "mainn" element (an empty or error page) has no listing.
             HtmlElement mainn = listpager.CurrPageHtmlDoc.GetElementById("mainn");
+            if (mainn == null)
+                return infoList;
             foreach (HtmlElement ul in mainn.GetElementsByTagName("ul"))
             {
                 // Only listing rows whose class is "ul0" or "ul1" are read; others are layout
@@ -125,6 +127,8 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> infoList = new List<RemindHouseInfo>();
 
             HtmlElement mainn = listpager.CurrPageHtmlDoc.GetElementById("mainn");
+            if (mainn == null)
+                return infoList;
             foreach (HtmlElement ul in mainn.GetElementsByTagName("ul"))
             {
                 if (!FFHelper.EqualsString(ul.CssClass, "ul0") && !FFHelper.EqualsString(ul.CssClass, "ul1"))

@@ -74,9 +74,10 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             List<RemindHouseInfo> list = new List<RemindHouseInfo>();
 
-            // The method assumes the page has an element with id "mainn". No null check is made,
-            // so a page without it fails here.
+            // A page without the element with id "mainn" (an empty or error page) has no listing.
             HtmlElement outerElement = listpager.CurrPageHtmlDoc.GetElementById("mainn");
+            if (outerElement == null)
+                return list;
             foreach (HtmlElement ul in (outerElement.GetElementsByTagName("ul")))
             {
                 if (!FFHelper.EqualsString(ul.CssClass, "ul0") && !FFHelper.EqualsString(ul.CssClass, "ul1"))
