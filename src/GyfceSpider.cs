@@ -53,7 +53,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
                 default:
                     // Only rent and sale spiders are supported; any other type throws.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
 

@@ -189,9 +189,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         return this.GetSellResults(listpager);
                     }
                 default:
-                    // The type is never placed in the message, because the format string has no
-                    // {0}.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
 

@@ -73,9 +73,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the spider type is not part of the
-                    // message.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
 

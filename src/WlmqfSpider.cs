@@ -89,9 +89,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     { return this.GetSellResults(listpager); }
                 default:
-                    // The type value is passed but never placed in the message, because the format
-                    // string has no {0}.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
         /// <summary>

@@ -46,7 +46,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 default:
                     // Unlike the other spiders, this one throws a plain Exception for an unknown
                     // type.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
 

@@ -63,9 +63,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // The type is not placed into the message because the format string has no
-                    // placeholder.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
         #endregion

@@ -45,7 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 default:
                     // Any type other than rent throws, so a sell key configured for this site
                     // fails here.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }
 
