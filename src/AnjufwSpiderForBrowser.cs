@@ -141,7 +141,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 if (FFHelper.TrySubString1(dataString, "设施：", "</li>", out houseHave))
                 {
                     houseHave = FFHelper.ClearHTML(houseHave);
-                    data.RentData.HouseHave.AddRange(houseHave.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(houseHave, ' '));
                 }
 
                 HtmlElement descDiv = null;

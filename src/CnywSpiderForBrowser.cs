@@ -210,7 +210,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (FFHelper.TrySubString1(sInfo, "设施：", "</li>", out sItem))
                     {
                         sItem = FFHelper.ClearHTML(sItem);
-                        data.RentData.HouseHave.AddRange(sItem.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                        data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(sItem, ' '));
                     }
                 }
                 #endregion

@@ -174,7 +174,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 if (FFHelper.TrySubString1(house_info, "配套：", "</tr>", out hasb))
                 {
                     hasb = FFHelper.ClearHTML(hasb);
-                    data.RentData.HouseHave.AddRange(hasb.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(hasb, ' '));
                 }
                 #endregion
 

@@ -180,7 +180,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 string havb = string.Empty;
                 if (FFHelper.TrySubString1(context.Html, "配套设施：", "</li>", out havb))
                 {
-                    data.RentData.HouseHave.AddRange(havb.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(havb, ' '));
                 }
                 #endregion
 

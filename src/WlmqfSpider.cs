@@ -342,7 +342,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     {
                         FFHelper.TrySubString1(houseHave, ">", "<", out houseHave);
                     }
-                    data.RentData.HouseHave.AddRange(houseHave.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(houseHave, ' '));
                 }
 
                 HtmlElement divElement = null;
