@@ -8,10 +8,10 @@ using Xunit;
 namespace wex_Other1.Tests
 {
     /// <summary>
-    /// Page parsers, each run through its static GetData on a browser context (Pages.Browser), so
+    /// Page parsers Anjufw to Qz0570, each run through its static GetData on a browser context (Pages.Browser), so
     /// the browser-only fields are read too. Each page holds only the markers its parser reads.
     /// </summary>
-    public class ParserTests1
+    public partial class ParserTests
     {
         /// <summary>The propInfoBox layout that AnjufwSpiderForBrowser and CnywSpiderForBrowser share.</summary>
         private const string PropInfoPage =

@@ -11,7 +11,7 @@ namespace wex_Other1.Tests
     /// Crawls of P0577home, Qz0570, Qzfce, Qzfclm, Srtong, Tiboo, Wlmqf, Xizi, Ycesfw, Yichun0795w,
     /// Yzfdc, Zjghfw and Zjgzf on small served pages: the listings kept, and their parsed detail.
     /// </summary>
-    public class SpiderTests2
+    public partial class SpiderTests
     {
         private const string Date = "2014-05-06";
         private static readonly DateTime Day = new DateTime(2014, 5, 6);

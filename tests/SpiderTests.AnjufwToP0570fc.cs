@@ -8,11 +8,11 @@ using Xunit;
 namespace wex_Other1.Tests
 {
     /// <summary>
-    /// Crawls of 14 spiders over small list and detail pages served by FakeSite: the listings kept
+    /// Crawls of 14 spiders, Anjufw to P0570fc, over small list and detail pages served by FakeSite: the listings kept
     /// (rows the spider drops are left out), their absolute PageURL, Title and time, the paging,
     /// and the detail page parsed onto each listing.
     /// </summary>
-    public class SpiderTests1
+    public partial class SpiderTests
     {
         private static readonly DateTime May6 = new DateTime(2014, 5, 6);
         private static readonly DateTime May7 = new DateTime(2014, 5, 7);

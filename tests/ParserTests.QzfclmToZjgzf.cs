@@ -10,10 +10,10 @@ using Xunit;
 namespace wex_Other1.Tests
 {
     /// <summary>
-    /// Page parsers through their static GetData on a browser context, so the browser-only fields
-    /// are read too.
+    /// Page parsers Qzfclm to Zjgzf through their static GetData on a browser context, so the
+    /// browser-only fields are read too; and HouseData's capture position.
     /// </summary>
-    public class ParserTests2
+    public partial class ParserTests
     {
         private static string Layout(HouseData d)
         {
