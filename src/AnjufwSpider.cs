@@ -50,8 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
         protected override string GetNextPageUrl(Listpager listpager)
         {
             // The "page" query value is advanced by 1, so page=1 becomes page=2.
-            string nexturl = Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "page", 1);
-            return nexturl;
+            return Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "page", 1);
         }
 
         /// <summary>
@@ -125,8 +124,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// <returns></returns>
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> infos = GetRentResults(listpager);
-            return infos;
+            return GetRentResults(listpager);
         }
         #endregion
 

@@ -154,9 +154,8 @@ namespace HouseClient.WebInfoExtracter.Website
                     {
                         if (ele.Name.EqualsString("img"))
                         {
-                            string strDiv = data.Content;
                             // Each image's markup is stripped from Content.
-                            data.Content = strDiv.ClearStrings(ele.HTML);
+                            data.Content = data.Content.ClearStrings(ele.HTML);
 
                             HouseImage image = PerDataExtracter.ParseHouseImageByImageHtmlElement(ele);
                             // Image src values may be relative, so they are resolved against the

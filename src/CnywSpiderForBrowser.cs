@@ -33,8 +33,7 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // The pages are decoded as GB2312; reading them as UTF-8 would garble the Chinese
             // labels that every lookup below searches for.
-            System.Text.Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
-            CollectContext context = new CollectContext(browser, encode);
+                        CollectContext context = new CollectContext(browser, System.Text.Encoding.GetEncoding("gb2312"));
 
             GetData(context, this);
         }

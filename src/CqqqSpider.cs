@@ -131,8 +131,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// <returns></returns>
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> list = GetRentResults(listpager);
-            return list;
+            return GetRentResults(listpager);
         }
 
         protected override RemindHouseInfo GetInfo(RemindHouseInfo info)

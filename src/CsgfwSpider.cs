@@ -36,8 +36,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// </summary>
         protected override string GetNextPageUrl(Listpager listpager)
         {
-            string nextpage = Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "page", 1);
-            return nextpage;
+            return Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "page", 1);
         }
 
         protected override List<RemindHouseInfo> GetInfoList(Listpager listpager)

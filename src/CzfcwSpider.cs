@@ -33,11 +33,11 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 case SpiderType.Rent:
                     listpager.RootUrl="http://rent.czfcw.com/";
-                    listpager.ListPageStartUrl = string.Format("http://rent.czfcw.com/rent_0_0_0_0_0_2_0_0_0_0_0_0_0_0_0_0_0_0_0_2_1_0_0/");
+                    listpager.ListPageStartUrl = "http://rent.czfcw.com/rent_0_0_0_0_0_2_0_0_0_0_0_0_0_0_0_0_0_0_0_2_1_0_0/";
                     break;
                 case SpiderType.Sell:
                     listpager.RootUrl="http://second.czfcw.com/";
-                     listpager.ListPageStartUrl = string.Format("http://second.czfcw.com/sale_0_0_0_0_0_2_0_0_0_0_0_0_0_0_0_0_0_0_0_2_1_0_0/");
+                     listpager.ListPageStartUrl = "http://second.czfcw.com/sale_0_0_0_0_0_2_0_0_0_0_0_0_0_0_0_0_0_0_0_2_1_0_0/";
                     break;
             }
 

@@ -41,8 +41,7 @@ namespace HouseClient.WebInfoExtracter.Website
             string pagecode = string.Empty;
             FFHelper.TrySubString1(listpager.CurrPageHtml, "'pagecode'", "<input", out pagecode);
             FFHelper.TrySubString1(pagecode, "'", "'", out pagecode);
-            string nextpage = string.Format("{0}&pagecode={1}&page={2}", listpager.ListPageStartUrl,System.Web.HttpUtility.UrlEncode(pagecode,_encode), listpager.CurrPageNO);
-            return nextpage;
+            return string.Format("{0}&pagecode={1}&page={2}", listpager.ListPageStartUrl,System.Web.HttpUtility.UrlEncode(pagecode,_encode), listpager.CurrPageNO);
         }
 
         protected override List<RemindHouseInfo> GetInfoList(Listpager listpager)

@@ -123,9 +123,6 @@ namespace HouseClient.WebInfoExtracter.Website
             }
             #endregion
             #region 位置
-            string buildingName = string.Empty;
-            string unitName = string.Empty;
-            string stageName = string.Empty;
             string stageBeside = string.Empty;
             // The orientation text ends at the next "小区地段" marker and is stored as Wymc.
             if (FFHelper.TrySubString1(str0, "方位：", "小区地段", out stageBeside))

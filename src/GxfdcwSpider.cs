@@ -40,8 +40,7 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // The next page is found by stepping the "page" query parameter of the current URL by
             // 1.
-            string retstr = Listpagers.GetNextPageUrl(Listpager.CurrPageUrl, "page", 1);
-            return retstr;
+            return Listpagers.GetNextPageUrl(Listpager.CurrPageUrl, "page", 1);
         }
 
         /// <summary>
@@ -110,8 +109,7 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
             // Sale lists share the rent list layout, so they use the same parser.
-            List<RemindHouseInfo> retInfos = GetRentResults(listpager);
-            return retInfos;
+            return GetRentResults(listpager);
         }
 
         protected override RemindHouseInfo GetInfo(RemindHouseInfo info)

@@ -195,14 +195,12 @@ namespace HouseClient.WebInfoExtracter.Website
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)
         {
-            List<RemindHouseInfo> results = GetResults(listpager);
-            return results;
+            return GetResults(listpager);
         }
 
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> results = GetResults(listpager);
-            return results;
+            return GetResults(listpager);
         }
 
         /// <summary>

@@ -45,9 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // The next page is built by raising the pagenumber query value by 1 on the current
             // URL.
-            string nextPageUrl = Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "pagenumber", 1);
-
-            return nextPageUrl;
+            return Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "pagenumber", 1);
         }
 
         #endregion
@@ -111,8 +109,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> results = GetRentResults(listpager);
-            return results;
+            return GetRentResults(listpager);
         }
         #endregion
         #region GetInfo

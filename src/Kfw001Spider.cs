@@ -194,8 +194,7 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
             // The sale list uses the same markup as the rent list.
-            List<RemindHouseInfo> infos = GetRentResults(listpager);
-            return infos;
+            return GetRentResults(listpager);
         }
         #endregion
 

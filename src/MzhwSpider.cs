@@ -33,10 +33,10 @@ namespace HouseClient.WebInfoExtracter.Website
             switch (listpager.Key.SpiderType)
             {
                 case SpiderType.Rent:
-                    listpager.ListPageStartUrl = string.Format("http://mzhw.com/rent/list-u1.html");
+                    listpager.ListPageStartUrl = "http://mzhw.com/rent/list-u1.html";
                     break;
                 case SpiderType.Sell:
-                    listpager.ListPageStartUrl = string.Format("http://mzhw.com/sale/list-u1.html");
+                    listpager.ListPageStartUrl = "http://mzhw.com/sale/list-u1.html";
                     break;
             }
         }
@@ -45,8 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // Paging uses a shared helper that works from the current page and its URL; no RootUrl
             // is set for this site.
-            string url = Listpagers.GetNextPageUrl2(Listpager.CurrPageHtmlDoc, Listpager.CurrPageUrl);
-            return url;
+            return Listpagers.GetNextPageUrl2(Listpager.CurrPageHtmlDoc, Listpager.CurrPageUrl);
         }
 
         protected override List<RemindHouseInfo> GetInfoList(Listpager listpager)
@@ -110,8 +109,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// <returns></returns>
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> infos = GetRentResults(listpager);
-            return infos;
+            return GetRentResults(listpager);
         }
 
         protected override RemindHouseInfo GetInfo(RemindHouseInfo info)

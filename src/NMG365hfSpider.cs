@@ -83,11 +83,11 @@ namespace HouseClient.WebInfoExtracter.Website
                     listpager.RootUrl = "http://www.365hf.com/rent/";
                     // RootUrl is also the base for resolving the relative links found on the list
                     // pages.
-                    listpager.ListPageStartUrl = string.Format(listpager.RootUrl + "list-0-0-0-0-0-1-0-1.html");
+                    listpager.ListPageStartUrl = listpager.RootUrl + "list-0-0-0-0-0-1-0-1.html";
                     break;
                 case SpiderType.Sell:
                     listpager.RootUrl = "http://www.365hf.com/house/";
-                    listpager.ListPageStartUrl = string.Format(listpager.RootUrl + "list-0-0-0-0-0-1-0-1.html");
+                    listpager.ListPageStartUrl = listpager.RootUrl + "list-0-0-0-0-0-1-0-1.html";
                     break;
             }
         }

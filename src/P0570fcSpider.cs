@@ -103,8 +103,7 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
             // Sale lists have the same layout as rent lists, so the same parser is used.
-            List<RemindHouseInfo> info = GetRentResults(listpager);
-            return info;
+            return GetRentResults(listpager);
         }
 
         protected override RemindHouseInfo GetInfo(RemindHouseInfo info)

@@ -27,8 +27,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
         public void GetData(WebBrowser browser)
         {
-            System.Text.Encoding encode = System.Text.Encoding.GetEncoding("gb2312");
-            CollectContext context = new CollectContext(browser, encode);
+                        CollectContext context = new CollectContext(browser, System.Text.Encoding.GetEncoding("gb2312"));
 
             GetData(context, this);
         }

@@ -147,8 +147,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// <returns></returns>
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> list = GetRentResults(listpager);
-            return list;
+            return GetRentResults(listpager);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace HouseClient.WebInfoExtracter.Website
             // object.
             CollectContext context = new CollectContext(
                 browser, System.Text.Encoding.GetEncoding("gb2312"));
-            GetData(context, this as HouseData);
+            GetData(context, this);
         }
 
         /// <summary>
@@ -163,12 +163,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 //查找备注信息
                 foreach (HtmlElement div in (context.HtmlDocument.GetElementsByTagName("div")))
                 {
-                    HtmlElement he = div;
-                    if (FFHelper.EqualsString(he.CssClass, "houseviewpic"))
+                    if (FFHelper.EqualsString(div.CssClass, "houseviewpic"))
                     {
-                        if (FFHelper.ContainsString(he.Text, "房屋说明："))
+                        if (FFHelper.ContainsString(div.Text, "房屋说明："))
                         {
-                            data.Content = he.HTML;
+                            data.Content = div.HTML;
                             break;
                         }
                     }
@@ -176,10 +175,9 @@ namespace HouseClient.WebInfoExtracter.Website
                 //查找图片
                 foreach (HtmlElement div in (context.HtmlDocument.GetElementsByTagName("div")))
                 {
-                    HtmlElement he = div;
-                    if (FFHelper.EqualsString(he.CssClass, "houseviewpic"))
+                    if (FFHelper.EqualsString(div.CssClass, "houseviewpic"))
                     {
-                        foreach (HtmlElement img in he.GetElementsByTagName("img"))
+                        foreach (HtmlElement img in div.GetElementsByTagName("img"))
                         {
                             if (FFHelper.ContainsString(img.HTML, "UploadFile"))
                             {
@@ -230,8 +228,7 @@ namespace HouseClient.WebInfoExtracter.Website
         protected override string GetNextPageUrl(Listpager listpager)
         {
             // The next page link is found by the shared helper from the current document and URL.
-            string url = Listpagers.GetNextPageUrl2(listpager.CurrPageHtmlDoc, listpager.CurrPageUrl);
-            return url;
+            return Listpagers.GetNextPageUrl2(listpager.CurrPageHtmlDoc, listpager.CurrPageUrl);
         }
 
         protected override List<RemindHouseInfo> GetInfoList(Listpager listpager)

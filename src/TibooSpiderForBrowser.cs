@@ -37,8 +37,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
         public void GetData(WebBrowser browser)
         {
-            System.Text.Encoding encode = System.Text.Encoding.UTF8;
-            CollectContext context = new CollectContext(browser, encode);
+                        CollectContext context = new CollectContext(browser, System.Text.Encoding.UTF8);
 
             GetData(context, this);
         }

@@ -156,8 +156,7 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
             // The sell list uses the same table layout as the rent list.
-            List<RemindHouseInfo> results = GetRentResults(listpager);
-            return results;
+            return GetRentResults(listpager);
         }
         protected override RemindHouseInfo GetInfo(RemindHouseInfo info)
         {

@@ -189,7 +189,6 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 图片
                 HtmlElement he4 = null;
-                List<HtmlElement> hes4 = new List<HtmlElement>();
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", @"column2 c24_2 alpha omega",ref he4))
                 {

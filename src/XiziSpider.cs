@@ -123,8 +123,7 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
             // The sale and rent lists share the same markup.
-            List<RemindHouseInfo> list = GetRentResults(listpager);
-            return list;
+            return GetRentResults(listpager);
         }
 
         protected override RemindHouseInfo GetInfo(RemindHouseInfo info)

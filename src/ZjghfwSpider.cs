@@ -116,9 +116,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// </summary>
         public List<RemindHouseInfo> GetSellResults(Listpager listpager)
         {
-            List<RemindHouseInfo> results = GetRentResults(listpager);
-
-            return results;
+            return GetRentResults(listpager);
         }
         #endregion
 
