@@ -58,20 +58,20 @@ namespace HouseClient.WebInfoExtracter.Website
             }
 
             //上半段数据
-            string priceConetnt = string.Empty;
-            FFHelper.TrySubString1(context.Html, "office-top-left-right", "office-top-right", out priceConetnt);
+            string topBlock = string.Empty;
+            FFHelper.TrySubString1(context.Html, "office-top-left-right", "office-top-right", out topBlock);
 
             //价格
             string priceStr = string.Empty;
             // A sale price ends with the ten-thousand unit; rental pages show the rent inside a
             // "numbers numfont" span instead.
-            if (FFHelper.TrySubString1(priceConetnt, "价：", "万", out priceStr))
+            if (FFHelper.TrySubString1(topBlock, "价：", "万", out priceStr))
             {
                 //出售
                 PerDataExtracter.TryParsePrice(priceStr, ref data);
 
             }//租金格式
-            else if (FFHelper.TrySubString1(priceConetnt, "\"numbers numfont\"", "<", out priceStr))
+            else if (FFHelper.TrySubString1(topBlock, "\"numbers numfont\"", "<", out priceStr))
             {
                 if (FFHelper.TrySubString1(priceStr, ">", "", out priceStr))
                 {
@@ -82,14 +82,14 @@ namespace HouseClient.WebInfoExtracter.Website
 
             //面积属性
             string areaString = string.Empty;
-            if (FFHelper.TrySubString1(priceConetnt, "面积：", "平", out areaString))
+            if (FFHelper.TrySubString1(topBlock, "面积：", "平", out areaString))
             {
                 PerDataExtracter.TryParseBuildArea(areaString, ref data);
             }
 
             //具体地址
             string areaName = string.Empty;
-            if (FFHelper.TrySubString1(priceConetnt, "地址：", "</li>", out areaName))
+            if (FFHelper.TrySubString1(topBlock, "地址：", "</li>", out areaName))
             {
                 // Non-breaking spaces are turned into semicolons before the tags are stripped, so
                 // the bracketed part can be split into its pieces.
@@ -119,12 +119,12 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
             }
 
-            if (FFHelper.TrySubString1(priceConetnt, "物业：", "</li>", out areaName))
+            if (FFHelper.TrySubString1(topBlock, "物业：", "</li>", out areaName))
             {
                 data.AreaName = FFHelper.ClearHTML(areaName);
             }
 
-            if (FFHelper.TrySubString1(priceConetnt, "靠近：", "</li>", out areaName))
+            if (FFHelper.TrySubString1(topBlock, "靠近：", "</li>", out areaName))
             {
                 // The nearby-landmark text is appended to the address, so it has to run after
                 // Address is set; without an address it leaves a leading space.
@@ -173,9 +173,9 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (FFHelper.ContainsString(element.CssClass, "house-images"))
                     {
-                        foreach (HtmlElement element1 in element.GetElementsByTagName("img"))
+                        foreach (HtmlElement img in element.GetElementsByTagName("img"))
                         {
-                            HouseImage houseImage = PerDataExtracter.ParseHouseImageByImageHtmlElement(element1);
+                            HouseImage houseImage = PerDataExtracter.ParseHouseImageByImageHtmlElement(img);
                             houseImage.Image = FFHelper.GetAbsoluteUrl(houseImage.Image, context.PageUrl);
                             data.AddPictureByHouseImage(houseImage);
                         }

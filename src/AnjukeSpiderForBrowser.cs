@@ -116,7 +116,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// </summary>
         private static bool TryAdapterBrowserContext(string html, out AnjukeBrowserContext browserContext)
         {
-            bool flaag = false;
+            bool found = false;
             browserContext = new AnjukeBrowserContext();
 
             string tmpstr = string.Empty;
@@ -171,14 +171,14 @@ namespace HouseClient.WebInfoExtracter.Website
                         // Rent pages found here are always marked as personal listings.
                         browserContext.RentType = RentType.Person;
                         browserContext.DataTemplateNO = GetHouseRentTemplateNO(html);
-                        flaag = true;
+                        found = true;
                     }
                     else if (FFHelper.ContainsString(item, "二手房"))
                     {
                         browserContext.SubType = HouseDataSubType.House;
                         browserContext.SpiderType = SpiderType.Sell;
                         browserContext.DataTemplateNO = GetHouseSellTemplateNO(html);
-                        flaag = true;
+                        found = true;
                     }
                     else if (FFHelper.ContainsString(item, "商铺"))
                     {
@@ -193,7 +193,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         {
                             browserContext.SpiderType = SpiderType.Sell;
                         }
-                        flaag = true;
+                        found = true;
                     }
                     else if (FFHelper.ContainsString(item, "写字楼"))
                     {
@@ -206,15 +206,15 @@ namespace HouseClient.WebInfoExtracter.Website
                         {
                             browserContext.SpiderType = SpiderType.Sell;
                         }
-                        flaag = true;
+                        found = true;
                     }
                 }
-                if (flaag)
+                if (found)
                 {
                     break;
                 }
             }
-            return flaag;
+            return found;
         }
 
         /// <summary>

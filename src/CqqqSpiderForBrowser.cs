@@ -61,56 +61,56 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
             }
 
-            string titleBlock = string.Empty;
+            string infoBlock = string.Empty;
             // All following fields are cut from this block; if the marker is missing it stays
             // empty and each lookup below simply fails.
-            context.Html.TrySubString1("house_source_info", "</ul>", out titleBlock);
+            context.Html.TrySubString1("house_source_info", "</ul>", out infoBlock);
 
-            string 标题项 = string.Empty;
+            string item = string.Empty;
 
             // Rent is labelled with "金：" and sale price with "价：", so at most one of these two
             // usually matches; if both match, the second parse runs last.
-            if (titleBlock.TrySubString1("金：", "(", out 标题项))
+            if (infoBlock.TrySubString1("金：", "(", out item))
             {
-                PerDataExtracter.TryParsePrice(标题项, ref data);
+                PerDataExtracter.TryParsePrice(item, ref data);
             }
 
-            if (titleBlock.TrySubString1("价：", "（", out 标题项))
+            if (infoBlock.TrySubString1("价：", "（", out item))
             {
-                PerDataExtracter.TryParsePrice(标题项, ref data);
+                PerDataExtracter.TryParsePrice(item, ref data);
             }
 
-            if (titleBlock.TrySubString1("积：", "㎡", out 标题项))
+            if (infoBlock.TrySubString1("积：", "㎡", out item))
             {
-                PerDataExtracter.TryParseBuildArea(标题项, ref data);
+                PerDataExtracter.TryParseBuildArea(item, ref data);
             }
 
-            if (titleBlock.TrySubString1("型：", "</li>", out 标题项))
+            if (infoBlock.TrySubString1("型：", "</li>", out item))
             {
-                PerDataExtracter.TryParseHouseType1(标题项, ref data);
+                PerDataExtracter.TryParseHouseType1(item, ref data);
             }
 
-            if (titleBlock.TrySubString1("楼层：", "</li>", out 标题项))
+            if (infoBlock.TrySubString1("楼层：", "</li>", out item))
             {
-                PerDataExtracter.TryParseHouseFloor(标题项, ref data);
+                PerDataExtracter.TryParseHouseFloor(item, ref data);
             }
 
-            string 标题 = string.Empty;
-            if (titleBlock.TrySubString1("楼盘名称：", "</li>", out 标题))
+            string estate = string.Empty;
+            if (infoBlock.TrySubString1("楼盘名称：", "</li>", out estate))
             {
-                标题 = 标题.ClearHTML();
+                estate = estate.ClearHTML();
 
                 // An estate text with a full-width bracket is split into area name before the
                 // bracket and a "a-b" pair inside it, e.g. "X（A-B）" gives AreaName "X", Wymc "A",
                 // CommName "B"; without a bracket the whole text goes to Address.
-                if (标题.ContainsString("（"))
+                if (estate.ContainsString("（"))
                 {
-                    标题.TrySubString1(string.Empty, "（", out data.AreaName);
-                    // The bracket contents overwrite 标题, so the split below works on the inner
+                    estate.TrySubString1(string.Empty, "（", out data.AreaName);
+                    // The bracket contents overwrite estate, so the split below works on the inner
                     // text only.
-                    标题.TrySubString1("（", "）", out 标题);
+                    estate.TrySubString1("（", "）", out estate);
 
-                    string[] ws = 标题.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] ws = estate.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
 
                     if (ws.Length > 0)
                     {
@@ -124,12 +124,12 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
                 else
                 {
-                    data.Address = 标题;
+                    data.Address = estate;
                 }
             }
 
             string 电话 = string.Empty;
-            if (titleBlock.TrySubString1("full phone\"", "</li>", out 电话))
+            if (infoBlock.TrySubString1("full phone\"", "</li>", out 电话))
             {
                 if (电话.TrySubString1(">", string.Empty, out 电话))
                 {
@@ -154,25 +154,25 @@ namespace HouseClient.WebInfoExtracter.Website
             if (context.IsBrowser)
             {
                 string fitmentBlock = string.Empty;
-                if (titleBlock.TrySubString1("装修：", "</li>", out fitmentBlock))
+                if (infoBlock.TrySubString1("装修：", "</li>", out fitmentBlock))
                 {
                     data.FitmentType = fitmentBlock.ClearHTML();
                 }
 
                 string houseOriBlock = string.Empty;
-                if (titleBlock.TrySubString1("朝向：", "</li>", out houseOriBlock))
+                if (infoBlock.TrySubString1("朝向：", "</li>", out houseOriBlock))
                 {
                     data.HouseOri = houseOriBlock.ClearHTML();
                 }
 
                 string ageBlock = string.Empty;
-                if (titleBlock.TrySubString1("年代：", "</li>", out ageBlock))
+                if (infoBlock.TrySubString1("年代：", "</li>", out ageBlock))
                 {
                     data.HouseAge = PerDataExtracter.ParseHouseYear(ageBlock);
                 }
 
                 string spmodeBlock = string.Empty;
-                if (titleBlock.TrySubString1("配套设施：", "</li>", out spmodeBlock))
+                if (infoBlock.TrySubString1("配套设施：", "</li>", out spmodeBlock))
                 {
                     spmodeBlock = spmodeBlock.ClearHTML();
                     // Facilities are listed with the Chinese enumeration comma; each piece is
@@ -186,19 +186,19 @@ namespace HouseClient.WebInfoExtracter.Website
                     data.Content = bodyElement.HTML;
                 }
 
-                List<HtmlElement> liEles = context.HtmlDocument.GetElementsByTagName("p");
+                List<HtmlElement> paragraphs = context.HtmlDocument.GetElementsByTagName("p");
 
                 // Only images that are the top img inside a p of class "mb15" are taken as listing
                 // photos.
-                foreach (var ele in liEles)
+                foreach (var ele in paragraphs)
                 {
                     if (ele.CssClass.EqualsString("mb15"))
                     {
-                        HtmlElement liEle = null;
-                        if (ele.TryGetTopHtmlElement("img", ref liEle))
+                        HtmlElement img = null;
+                        if (ele.TryGetTopHtmlElement("img", ref img))
                         {
                             HouseImage picture = new HouseImage();
-                            picture.Image = liEle.GetAttributeString("src", "");
+                            picture.Image = img.GetAttributeString("src", "");
                             data.AddPictureByHouseImage(picture);
                         }
                     }

@@ -120,15 +120,15 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (!FFHelper.EqualsString(element.CssClass, "HouseRow1")) continue;
 
-                     foreach (HtmlElement element2 in element.GetElementsByTagName("a"))
+                     foreach (HtmlElement link in element.GetElementsByTagName("a"))
                      {
                          // Only anchors whose markup contains "strong" are listing titles, so
                          // other anchors in the row are ignored.
-                         if (!FFHelper.ContainsString(element2.HTML, "strong")) continue;
+                         if (!FFHelper.ContainsString(link.HTML, "strong")) continue;
 
                          RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
-                         info.PageURL = FFHelper.GetAbsoluteUrl(element2.GetAttributeString("href", "").Trim(), listpager.RootUrl);
-                         info.Title = element2.Text;
+                         info.PageURL = FFHelper.GetAbsoluteUrl(link.GetAttributeString("href", "").Trim(), listpager.RootUrl);
+                         info.Title = link.Text;
 
                          string value = string.Empty;
                          // The update time is taken from the whole row, so every titled anchor in

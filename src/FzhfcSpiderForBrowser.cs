@@ -49,66 +49,66 @@ namespace HouseClient.WebInfoExtracter.Website
                 data.DataType = HouseDataType.Sell;
             }
 
-            string str0 = string.Empty;
+            string detail = string.Empty;
             // Every later field search runs on this block. The rent heading is tried before the
             // sale heading, and if both are absent the block stays empty and no listing fields are
             // found.
-            if (!FFHelper.TrySubString1(context.Html, "出租房源详情</li>", "交易联系方式</li>", out str0))
+            if (!FFHelper.TrySubString1(context.Html, "出租房源详情</li>", "交易联系方式</li>", out detail))
             {
-                FFHelper.TrySubString1(context.Html, "出售房源详情</li>", "交易联系方式</li>", out str0);
+                FFHelper.TrySubString1(context.Html, "出售房源详情</li>", "交易联系方式</li>", out detail);
             }
 
             #region 价格
-            string str1 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "租金：", "</ul>", out str1))
+            string price = string.Empty;
+            if (FFHelper.TrySubString1(detail, "租金：", "</ul>", out price))
             {
-                PerDataExtracter.TryParsePrice(str1, ref data);
+                PerDataExtracter.TryParsePrice(price, ref data);
             }
             // This runs after the rent price, so on a page that has both labels the sale price
             // overwrites the rent price.
-            if (FFHelper.TrySubString1(str0, "价格：", "</ul>", out str1))
+            if (FFHelper.TrySubString1(detail, "价格：", "</ul>", out price))
             {
-                PerDataExtracter.TryParsePrice(str1, ref data);
+                PerDataExtracter.TryParsePrice(price, ref data);
             }
             #endregion
 
             #region  面积
 
-            string str2 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "面积：", "</ul>", out str2))
+            string area = string.Empty;
+            if (FFHelper.TrySubString1(detail, "面积：", "</ul>", out area))
             {
-                PerDataExtracter.TryParseBuildArea(str2, ref data);
+                PerDataExtracter.TryParseBuildArea(area, ref data);
             }
 
             #endregion
 
             #region 房型
 
-            string str3 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "结构：", "</ul>", out str3))
+            string houseType = string.Empty;
+            if (FFHelper.TrySubString1(detail, "结构：", "</ul>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType1(str3, ref data);
+                PerDataExtracter.TryParseHouseType1(houseType, ref data);
             }
 
             #endregion
 
             #region 楼层
-            string str41 = string.Empty;
+            string floorText = string.Empty;
             int floor = 0;
             // The floor text ends at the first "楼" after the label. ProFloor is set only when the
             // cleaned text parses as an integer.
-            if (FFHelper.TrySubString1(str0, "所在楼层：", "楼", out str41))
+            if (FFHelper.TrySubString1(detail, "所在楼层：", "楼", out floorText))
             {
-                str41 = FFHelper.ClearHTML(str41);
-                if (int.TryParse(str41, out floor))
+                floorText = FFHelper.ClearHTML(floorText);
+                if (int.TryParse(floorText, out floor))
                 {
                     data.HouseFloor.ProFloor = floor;
                 }
             }
-            if (FFHelper.TrySubString1(str0, "楼层总数：", "层", out str41))
+            if (FFHelper.TrySubString1(detail, "楼层总数：", "层", out floorText))
             {
-                str41 = FFHelper.ClearHTML(str41);
-                if (int.TryParse(str41, out floor))
+                floorText = FFHelper.ClearHTML(floorText);
+                if (int.TryParse(floorText, out floor))
                 {
                     data.HouseFloor.FloorNum = floor;
                 }
@@ -116,41 +116,41 @@ namespace HouseClient.WebInfoExtracter.Website
             #endregion
             #region 装修
 
-            string str11 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "装修程度：", "</ul>", out str11))
+            string fitment = string.Empty;
+            if (FFHelper.TrySubString1(detail, "装修程度：", "</ul>", out fitment))
             {
-                data.FitmentType = FFHelper.ClearHTML(str11);
+                data.FitmentType = FFHelper.ClearHTML(fitment);
             }
             #endregion
             #region 位置
-            string stageBeside = string.Empty;
-            // The orientation text ends at the next "小区地段" marker and is stored as Wymc.
-            if (FFHelper.TrySubString1(str0, "方位：", "小区地段", out stageBeside))
+            string location = string.Empty;
+            // The 方位 (location) text ends at the next "小区地段" marker and is stored as Wymc.
+            if (FFHelper.TrySubString1(detail, "方位：", "小区地段", out location))
             {
-                data.Wymc = FFHelper.ClearHTML(stageBeside);
+                data.Wymc = FFHelper.ClearHTML(location);
             }
-            // Reusing stageBeside is harmless here because each search assigns it again.
-            if (FFHelper.TrySubString1(str0, "地段：", "</ul>", out stageBeside))
+            // Reusing location is harmless here because each search assigns it again.
+            if (FFHelper.TrySubString1(detail, "地段：", "</ul>", out location))
             {
-                data.Address = FFHelper.ClearHTML(stageBeside);
+                data.Address = FFHelper.ClearHTML(location);
             }
             #endregion
 
             #region 联系人
-            string str12 = string.Empty;
-            // Contact details come from a separate block of the full page. If it is missing, str12
-            // stays empty and the customer fields are left alone.
-            FFHelper.TrySubString1(context.Html, "交易联系方式</li>", "在线留言咨询</li>", out str12);
+            string contactBlock = string.Empty;
+            // Contact details come from a separate block of the full page. If it is missing,
+            // contactBlock stays empty and the customer fields are left alone.
+            FFHelper.TrySubString1(context.Html, "交易联系方式</li>", "在线留言咨询</li>", out contactBlock);
 
-            string str13 = string.Empty;
-            if (FFHelper.TrySubString1(str12, "人：", "手机号码", out str13))
+            string contact = string.Empty;
+            if (FFHelper.TrySubString1(contactBlock, "人：", "手机号码", out contact))
             {
-                data.CustomerData.Customer = FFHelper.ClearHTML(str13);
+                data.CustomerData.Customer = FFHelper.ClearHTML(contact);
             }
 
-            if (FFHelper.TrySubString1(str12, "手机号码：", "</ul>", out str13))
+            if (FFHelper.TrySubString1(contactBlock, "手机号码：", "</ul>", out contact))
             {
-                data.CustomerData.CustomerTel = FFHelper.ClearHTML(str13);
+                data.CustomerData.CustomerTel = FFHelper.ClearHTML(contact);
             }
             #endregion
 
@@ -163,32 +163,32 @@ namespace HouseClient.WebInfoExtracter.Website
             if (context.IsBrowser)
             {
                 #region 建筑年代
-                string str62 = string.Empty;
-                if (FFHelper.TrySubString1(str0, "年份：", "每", out str62))
+                string year = string.Empty;
+                if (FFHelper.TrySubString1(detail, "年份：", "每", out year))
                 {
-                    data.HouseAge = PerDataExtracter.ParseHouseYear(str62);
+                    data.HouseAge = PerDataExtracter.ParseHouseYear(year);
                 }
                 #endregion
 
                 #region 朝向
-                string str7 = string.Empty;
+                string houseOri = string.Empty;
                 // type 1
-                if (FFHelper.TrySubString1(str0, "朝向：", "土地", out str7))
+                if (FFHelper.TrySubString1(detail, "朝向：", "土地", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(str7);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 }
                     // type 2
-                else if (FFHelper.TrySubString1(str0, "朝向：", "付款", out str7))
+                else if (FFHelper.TrySubString1(detail, "朝向：", "付款", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(str7);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 } 
                 #endregion
 
                 #region 信息
-                string str8 = string.Empty;
-                if (FFHelper.TrySubString1(str0, "备注说明：", "</ul>", out str8))
+                string remark = string.Empty;
+                if (FFHelper.TrySubString1(detail, "备注说明：", "</ul>", out remark))
                 {
-                    data.Content = FFHelper.ClearHTML(str8);
+                    data.Content = FFHelper.ClearHTML(remark);
                 } 
                 #endregion
             }

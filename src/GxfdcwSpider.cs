@@ -36,11 +36,11 @@ namespace HouseClient.WebInfoExtracter.Website
             }
         }
 
-        protected override string GetNextPageUrl(Listpager Listpager)
+        protected override string GetNextPageUrl(Listpager listpager)
         {
             // The next page is found by stepping the "page" query parameter of the current URL by
             // 1.
-            return Listpagers.GetNextPageUrl(Listpager.CurrPageUrl, "page", 1);
+            return Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "page", 1);
         }
 
         /// <summary>
@@ -68,10 +68,10 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             List<RemindHouseInfo> retInfos = new List<RemindHouseInfo>(175);
 
-            HtmlElement dd_inner = null;
-            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "esfy", ref dd_inner))
+            HtmlElement listDiv = null;
+            if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr, "div", "esfy", ref listDiv))
             {
-                foreach (HtmlElement child in dd_inner.GetElementsByTagName("div"))
+                foreach (HtmlElement child in listDiv.GetElementsByTagName("div"))
                 {
                     if (!WebInfoExtracter.FFHelper.EqualsString(child.CssClass, "esfylist"))
                     {

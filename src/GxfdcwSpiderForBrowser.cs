@@ -81,10 +81,10 @@ namespace HouseClient.WebInfoExtracter.Website
             #endregion
 
             #region 户型
-            string floorApart = string.Empty;
-            if (FFHelper.TrySubString1(house_info, "户型：", "</tr>", out floorApart))
+            string houseType = string.Empty;
+            if (FFHelper.TrySubString1(house_info, "户型：", "</tr>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType1(floorApart, ref data);
+                PerDataExtracter.TryParseHouseType1(houseType, ref data);
             }
             #endregion
 
@@ -162,19 +162,19 @@ namespace HouseClient.WebInfoExtracter.Website
                 #endregion
 
                 #region 朝向
-                string hourseOri = string.Empty;
-                if (FFHelper.TrySubString1(house_info, "朝向：", "</tr>", out hourseOri))
+                string houseOri = string.Empty;
+                if (FFHelper.TrySubString1(house_info, "朝向：", "</tr>", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(hourseOri);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 }
                 #endregion
 
                 #region 基础设施
-                string hasb = string.Empty;
-                if (FFHelper.TrySubString1(house_info, "配套：", "</tr>", out hasb))
+                string houseHave = string.Empty;
+                if (FFHelper.TrySubString1(house_info, "配套：", "</tr>", out houseHave))
                 {
-                    hasb = FFHelper.ClearHTML(hasb);
-                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(hasb, ' '));
+                    houseHave = FFHelper.ClearHTML(houseHave);
+                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(houseHave, ' '));
                 }
                 #endregion
 
@@ -191,11 +191,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 #endregion
 
                 #region 图片
-                HtmlElement he44 = null;
+                HtmlElement pictureDiv = null;
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
-                    "div", "FangyuanCon imageauto", ref he44))
+                    "div", "FangyuanCon imageauto", ref pictureDiv))
                 {
-                    List<HtmlElement> hes = he44.GetElementsByTagName("img");
+                    List<HtmlElement> hes = pictureDiv.GetElementsByTagName("img");
 
                     foreach (HtmlElement he in hes)
                     {

@@ -45,18 +45,18 @@ namespace HouseClient.WebInfoExtracter.Website
             }
             #endregion
 
-            string info22 = string.Empty;
-            FFHelper.TrySubString1(context.Html, @"""basic""", "=promise", out info22);
+            string basicInfo = string.Empty;
+            FFHelper.TrySubString1(context.Html, @"""basic""", "=promise", out basicInfo);
             #region 价格
             string temp = string.Empty;
             // Both price checks run. The "价：" label also matches "售价" and similar labels, so the
             // sale branch runs last and its result wins when both labels are present.
-            if (FFHelper.TrySubString1(info22, "金：", "</span>", out temp))
+            if (FFHelper.TrySubString1(basicInfo, "金：", "</span>", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
                 data.DataType = HouseDataType.Rent;
             }
-            if (FFHelper.TrySubString1(info22, "价：", "</span>", out temp))
+            if (FFHelper.TrySubString1(basicInfo, "价：", "</span>", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
                 data.DataType = HouseDataType.Sell;
@@ -66,7 +66,7 @@ namespace HouseClient.WebInfoExtracter.Website
             #region 面积
             string area = string.Empty;
             string a;
-            if (FFHelper.TrySubString1(info22, "积：", "</span>", out area))
+            if (FFHelper.TrySubString1(basicInfo, "积：", "</span>", out area))
             {
                 a = string.Empty;
                 // Area is cut off at "㎡" when that sign is present. Otherwise it is cut at the
@@ -82,24 +82,24 @@ namespace HouseClient.WebInfoExtracter.Website
             }
             #endregion
 
-            string floorApart = string.Empty;
+            string houseType = string.Empty;
             #region 户型
-            if (FFHelper.TrySubString1(info22, "户型：", "</li>", out floorApart))
+            if (FFHelper.TrySubString1(basicInfo, "户型：", "</li>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType1(floorApart, ref data);
+                PerDataExtracter.TryParseHouseType1(houseType, ref data);
             }
 
             // "房型：" is checked after "户型：", so when a page has both labels the "房型：" value is the
             // one that is kept.
-            if (FFHelper.TrySubString1(info22, "房型：", "</li>", out floorApart))
+            if (FFHelper.TrySubString1(basicInfo, "房型：", "</li>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType1(floorApart, ref data);
+                PerDataExtracter.TryParseHouseType1(houseType, ref data);
             }
             #endregion
 
             #region 楼层
             string floor = string.Empty;
-            if (FFHelper.TrySubString1(info22, "层：", "</li>", out floor))
+            if (FFHelper.TrySubString1(basicInfo, "层：", "</li>", out floor))
             {
                 PerDataExtracter.TryParseHouseFloor(floor, ref data);
             }
@@ -107,23 +107,23 @@ namespace HouseClient.WebInfoExtracter.Website
 
             #region 地理信息
             string wz = string.Empty;
-            if (FFHelper.TrySubString1(info22, "区域：", "</li>", out wz))
+            if (FFHelper.TrySubString1(basicInfo, "区域：", "</li>", out wz))
             {
                 data.Wymc = FFHelper.ClearHTML(wz);
             }
 
-            if (FFHelper.TrySubString1(info22, "小区所属：", "</li>", out wz))
+            if (FFHelper.TrySubString1(basicInfo, "小区所属：", "</li>", out wz))
             {
                 data.AreaName = FFHelper.ClearHTML(wz);
             }
 
             // "小区位置：" runs after "小区所属：" and replaces AreaName when both are present.
-            if (FFHelper.TrySubString1(info22, "小区位置：", "</li>", out wz))
+            if (FFHelper.TrySubString1(basicInfo, "小区位置：", "</li>", out wz))
             {
                 data.AreaName = FFHelper.ClearHTML(wz);
             }
 
-            if (FFHelper.TrySubString1(info22, "地址：", "</li>", out wz))
+            if (FFHelper.TrySubString1(basicInfo, "地址：", "</li>", out wz))
             {
                 // Unlike the other location fields, Address is stored without ClearHTML.
                 data.Address = wz;
@@ -133,15 +133,15 @@ namespace HouseClient.WebInfoExtracter.Website
 
             #region 联系人电话
             string customer = string.Empty;
-            // The contact name is searched for in the whole page, not only in info22. The phone
-            // number is searched only inside info22.
+            // The contact name is searched for in the whole page, not only in basicInfo. The phone
+            // number is searched only inside basicInfo.
             if (FFHelper.TrySubString1(context.Html, "联系人:", 5, "</span>", out customer))
             {
                 data.CustomerData.Customer = FFHelper.ClearHTML(customer);
             }
 
             string customerTel = string.Empty;
-            if (FFHelper.TrySubString1(info22, @"tel2 arial", "<", out customerTel))
+            if (FFHelper.TrySubString1(basicInfo, @"tel2 arial", "<", out customerTel))
             {
                 if (FFHelper.TrySubString1(customerTel, ">", "", out customerTel))
                 {
@@ -155,32 +155,32 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 #region 装修
                 string fitment = string.Empty;
-                if (FFHelper.TrySubString1(info22, "装修情况：", "</li>", out fitment))
+                if (FFHelper.TrySubString1(basicInfo, "装修情况：", "</li>", out fitment))
                 {
                     data.FitmentType = FFHelper.ClearHTML(fitment);
                 }
 
                 // "装修程度：" takes priority over "装修情况：" because it is assigned second.
-                if (FFHelper.TrySubString1(info22, "装修程度：", "</li>", out fitment))
+                if (FFHelper.TrySubString1(basicInfo, "装修程度：", "</li>", out fitment))
                 {
                     data.FitmentType = FFHelper.ClearHTML(fitment);
                 }
                 #endregion
 
                 #region 朝向
-                string hourseOri = string.Empty;
-                if (FFHelper.TrySubString1(info22, "朝向：", "</li>", out hourseOri))
+                string houseOri = string.Empty;
+                if (FFHelper.TrySubString1(basicInfo, "朝向：", "</li>", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(hourseOri);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 }
 
                 #endregion
 
                 #region 基础设施
-                string havb = string.Empty;
-                if (FFHelper.TrySubString1(context.Html, "配套设施：", "</li>", out havb))
+                string houseHave = string.Empty;
+                if (FFHelper.TrySubString1(context.Html, "配套设施：", "</li>", out houseHave))
                 {
-                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(havb, ' '));
+                    data.RentData.HouseHave.AddRange(FFHelper.ConvertToStringList(houseHave, ' '));
                 }
                 #endregion
 
@@ -197,11 +197,11 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 图片
                 // The images are read from the "conbox" div inside the "hxt" section.
-                HtmlElement he44 = context.HtmlDocument.GetElementById("hxt");
-                if (OpenlabHtmlHelper.TryGetHtmlElement(he44, TryGetHEByTagEnum.ClassContains,
-                    "div", "conbox", ref he44))
+                HtmlElement pictureDiv = context.HtmlDocument.GetElementById("hxt");
+                if (OpenlabHtmlHelper.TryGetHtmlElement(pictureDiv, TryGetHEByTagEnum.ClassContains,
+                    "div", "conbox", ref pictureDiv))
                 {
-                    foreach (HtmlElement he in he44.GetElementsByTagName("img"))
+                    foreach (HtmlElement he in pictureDiv.GetElementsByTagName("img"))
                     {
                         HouseImage hi = new HouseImage();
                         hi.Image = FFHelper.GetAbsoluteUrl(he.GetAttributeString("src", ""), context.PageUrl);

@@ -212,16 +212,16 @@ namespace HouseClient.WebInfoExtracter.Website
             List<RemindHouseInfo> results = new List<RemindHouseInfo>();
             if (listpager.CurrPageHtml.Contains("JS_listPag"))
             {
-                results = GetResults1(listpager);
+                results = GetDdResults(listpager);
             }
             else
             {
-                results = GetResults2(listpager);
+                results = GetTbodyResults(listpager);
             }
             return results;
         }
 
-        private List<RemindHouseInfo> GetResults1(Listpager listpager)
+        private List<RemindHouseInfo> GetDdResults(Listpager listpager)
         {
             List<RemindHouseInfo> results = new List<RemindHouseInfo>();
 
@@ -261,7 +261,7 @@ namespace HouseClient.WebInfoExtracter.Website
             return results;
         }
 
-        private List<RemindHouseInfo> GetResults2(Listpager listpager)
+        private List<RemindHouseInfo> GetTbodyResults(Listpager listpager)
         {
             List<RemindHouseInfo> results = new List<RemindHouseInfo>();
             HtmlElement container = null;

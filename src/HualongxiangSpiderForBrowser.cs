@@ -197,10 +197,10 @@ namespace HouseClient.WebInfoExtracter.Website
 
             //联系人
             //手机号/电话
-            string lianaihtml = string.Empty;
-            if (FFHelper.TrySubString1(context.Html, "联系人：", "</li>", out lianaihtml))
+            string customerhtml = string.Empty;
+            if (FFHelper.TrySubString1(context.Html, "联系人：", "</li>", out customerhtml))
             {
-                data.CustomerData.Customer = FFHelper.ClearHTML(lianaihtml);
+                data.CustomerData.Customer = FFHelper.ClearHTML(customerhtml);
             }
             string telhtml = string.Empty;
             if (FFHelper.TrySubString1(context.Html, "咨询电话：", "</em>", out telhtml))

@@ -94,9 +94,9 @@ namespace HouseClient.WebInfoExtracter.Website
                         // seventh cell; a row without them throws instead of being skipped.
                         info.Title = element.GetElementsByTagName("font")[0].Text;
 
-                        HtmlElement Str = element.GetElementsByTagName("td")[6];
+                        HtmlElement timeCell = element.GetElementsByTagName("td")[6];
 
-                        if (PerDataExtracter.TryParseTime(Str.Text, ref info))
+                        if (PerDataExtracter.TryParseTime(timeCell.Text, ref info))
                         {
                             results.Add(info);
                         }

@@ -99,10 +99,10 @@ namespace HouseClient.WebInfoExtracter.Website
                 // three parts.
                 navList = navList.Replace(" &gt;", "-");
                 navList = FFHelper.ClearHTML(navList);
-                string[] houstNavList = navList.Split('-');
-                if (houstNavList.Length > 3)
+                string[] houseNavList = navList.Split('-');
+                if (houseNavList.Length > 3)
                 {
-                    data.Wymc = houstNavList[3];
+                    data.Wymc = houseNavList[3];
                 }
             }
             if (FFHelper.TrySubString1(dataString, "小区名称：", "</span>", out navList))

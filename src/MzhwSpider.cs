@@ -41,11 +41,11 @@ namespace HouseClient.WebInfoExtracter.Website
             }
         }
 
-        protected override string GetNextPageUrl(Listpager Listpager)
+        protected override string GetNextPageUrl(Listpager listpager)
         {
             // Paging uses a shared helper that works from the current page and its URL; no RootUrl
             // is set for this site.
-            return Listpagers.GetNextPageUrl2(Listpager.CurrPageHtmlDoc, Listpager.CurrPageUrl);
+            return Listpagers.GetNextPageUrl2(listpager.CurrPageHtmlDoc, listpager.CurrPageUrl);
         }
 
         protected override List<RemindHouseInfo> GetInfoList(Listpager listpager)
@@ -78,15 +78,15 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (!FFHelper.EqualsString(element.CssClass, "info")) continue;
 
-                    HtmlElement he1 = null;
-                    if (!OpenlabHtmlHelper.TryGetTopHtmlElement(element, "a", ref he1))
+                    HtmlElement link = null;
+                    if (!OpenlabHtmlHelper.TryGetTopHtmlElement(element, "a", ref link))
                         continue;
 
                     RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                     // Links are resolved against the current page URL, since this spider sets no
                     // RootUrl.
-                    info.PageURL = FFHelper.GetAbsoluteUrl(he1.GetAttributeString("href", "").Trim(), listpager.CurrPageUrl);
-                    info.Title = he1.Text;
+                    info.PageURL = FFHelper.GetAbsoluteUrl(link.GetAttributeString("href", "").Trim(), listpager.CurrPageUrl);
+                    info.Title = link.Text;
 
                     //2014-06-20 更新==2014-06-20 12:07:07 曝光次数:171次 点击次数:12次超级好的东西超省心 
                     //取得更新时间

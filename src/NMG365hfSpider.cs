@@ -153,14 +153,14 @@ namespace HouseClient.WebInfoExtracter.Website
 
             foreach (HtmlElement tr in listelement.GetElementsByTagName("tr"))
             {
-                HtmlElement onlineDateSpan = null;
+                HtmlElement link = null;
                 // Rows with no anchor, such as header rows, are skipped; the first anchor gives
                 // the link and the title.
-                if (OpenlabHtmlHelper.TryGetTopHtmlElement(tr, "a", ref onlineDateSpan))
+                if (OpenlabHtmlHelper.TryGetTopHtmlElement(tr, "a", ref link))
                 {
                     RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
-                    info.PageURL = FFHelper.GetAbsoluteUrl(onlineDateSpan.GetAttributeString("href", string.Empty).Trim(), listpager.RootUrl);
-                    info.Title = onlineDateSpan.Text.Trim();
+                    info.PageURL = FFHelper.GetAbsoluteUrl(link.GetAttributeString("href", string.Empty).Trim(), listpager.RootUrl);
+                    info.Title = link.Text.Trim();
                     List<HtmlElement> tag_tds = tr.GetElementsByTagName("td");
                     // The update time is read from the eighth cell, index 7; a row with fewer
                     // cells throws here.

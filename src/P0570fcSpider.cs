@@ -81,15 +81,15 @@ namespace HouseClient.WebInfoExtracter.Website
                     hinfo.PageURL = WebInfoExtracter.FFHelper.GetAbsoluteUrl(aTitle.GetAttributeString("href", "").Trim(), listpager.RootUrl);
                     hinfo.Title = aTitle.Text;
 
-                    string t1 = string.Empty;
+                    string timeText = string.Empty;
                     // The date is the text after the "time" class marker, up to the next tag, and
                     // only once the end of the opening tag has been skipped.
-                    if (WebInfoExtracter.FFHelper.TrySubString1(child.HTML, "\"time\"", "<", out t1))
+                    if (WebInfoExtracter.FFHelper.TrySubString1(child.HTML, "\"time\"", "<", out timeText))
                     {
-                        if (WebInfoExtracter.FFHelper.TrySubString1(t1, ">", "", out t1))
+                        if (WebInfoExtracter.FFHelper.TrySubString1(timeText, ">", "", out timeText))
                         {
                             // Entries whose date fails to parse are left out of the list.
-                            if (WebInfoExtracter.PerDataExtracter.TryParseTime(t1, ref hinfo))
+                            if (WebInfoExtracter.PerDataExtracter.TryParseTime(timeText, ref hinfo))
                             {
                                 info.Add(hinfo);
                             }

@@ -45,17 +45,17 @@ namespace HouseClient.WebInfoExtracter.Website
             }
 
 
-            string priceConetnt = string.Empty;
+            string priceContent = string.Empty;
             // Both labels are checked in turn; if a page shows both, the rent price and the rental
             // type win because they are applied last.
-            if (FFHelper.TrySubString1(divCenterCont, "售价：", "</td>", out priceConetnt))
+            if (FFHelper.TrySubString1(divCenterCont, "售价：", "</td>", out priceContent))
             {
-                PerDataExtracter.TryParsePrice(priceConetnt, ref data);
+                PerDataExtracter.TryParsePrice(priceContent, ref data);
                 data.DataType = HouseDataType.Sell;
             }
-            if (FFHelper.TrySubString1(divCenterCont, "租金：", "</td>", out priceConetnt))
+            if (FFHelper.TrySubString1(divCenterCont, "租金：", "</td>", out priceContent))
             {
-                PerDataExtracter.TryParsePrice(priceConetnt, ref data);
+                PerDataExtracter.TryParsePrice(priceContent, ref data);
                 data.DataType = HouseDataType.Rent;
             }
 

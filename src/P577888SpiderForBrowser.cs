@@ -150,10 +150,10 @@ namespace HouseClient.WebInfoExtracter.Website
             //其他的字段
             if (context.IsBrowser)
             {
-                string bulidTime = string.Empty;
-                if (WebInfoExtracter.FFHelper.TrySubString1(tmpStr, "竣工时间", 10, "</td>", out bulidTime))
+                string buildTime = string.Empty;
+                if (WebInfoExtracter.FFHelper.TrySubString1(tmpStr, "竣工时间", 10, "</td>", out buildTime))
                 {
-                    data.HouseAge = WebInfoExtracter.PerDataExtracter.ParseHouseYear(bulidTime);
+                    data.HouseAge = WebInfoExtracter.PerDataExtracter.ParseHouseYear(buildTime);
                 }
                 string ori = string.Empty;
                 if (WebInfoExtracter.FFHelper.TrySubString1(tmpStr, "向：", 10, "</td>", out ori))

@@ -49,38 +49,38 @@ namespace HouseClient.WebInfoExtracter.Website
 
             // Most fields are searched only inside the block between the "jg" and "tools" markers,
             // so a label elsewhere on the page cannot be picked up by mistake.
-            string priceConetnt = string.Empty;
-            FFHelper.TrySubString1(context.Html, "\"jg\"", "\"tools\"", out priceConetnt);
+            string infoBlock = string.Empty;
+            FFHelper.TrySubString1(context.Html, "\"jg\"", "\"tools\"", out infoBlock);
 
             string temp = string.Empty;
             // A monthly price in yuan marks a rental and a price in ten-thousands of yuan marks a
             // sale; the rent check runs first, and if neither unit is found DataType is left as it
             // was.
-            if (FFHelper.TrySubString1(priceConetnt, "￥", "元/月", out temp))
+            if (FFHelper.TrySubString1(infoBlock, "￥", "元/月", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
                 data.DataType = HouseDataType.Rent;
             }
-            else if (FFHelper.TrySubString1(priceConetnt, "￥", "万元", out temp))
+            else if (FFHelper.TrySubString1(infoBlock, "￥", "万元", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
                 data.DataType = HouseDataType.Sell;
             }
 
             string areaString = string.Empty;
-            if (FFHelper.TrySubString1(priceConetnt, "积：", "㎡", out areaString))
+            if (FFHelper.TrySubString1(infoBlock, "积：", "㎡", out areaString))
             {
                 PerDataExtracter.TryParseBuildArea(areaString, ref data);
             }
 
             string typeString = string.Empty;
-            if (FFHelper.TrySubString1(priceConetnt, "型：", "</li>", out typeString))
+            if (FFHelper.TrySubString1(infoBlock, "型：", "</li>", out typeString))
             {
                 PerDataExtracter.TryParseHouseType1(typeString, ref data);
             }
 
             string floorString = string.Empty;
-            if (FFHelper.TrySubString1(priceConetnt, "层：", "</li>", out floorString))
+            if (FFHelper.TrySubString1(infoBlock, "层：", "</li>", out floorString))
             {
                 PerDataExtracter.TryParseHouseFloor(floorString, ref data);
             }
@@ -92,18 +92,18 @@ namespace HouseClient.WebInfoExtracter.Website
 
             // The district text carries link captions such as house list, album and market, which
             // are stripped so only the name is left.
-            if (FFHelper.TrySubString1(priceConetnt, "区：", "</li>", out areaName))
+            if (FFHelper.TrySubString1(infoBlock, "区：", "</li>", out areaName))
             {
                 data.AreaName = FFHelper.ClearHtmlAndStrings(areaName, "(", "房源", "相册", "行情", ")");
             }
 
-            if (FFHelper.TrySubString1(priceConetnt, "址：", "</li>", out areaName))
+            if (FFHelper.TrySubString1(infoBlock, "址：", "</li>", out areaName))
             {
                 data.Address = FFHelper.ClearHtmlAndStrings(areaName, "(", "在大地图上查看", ")");
             }
 
             string botString = string.Empty;
-            if (FFHelper.TrySubString1(priceConetnt, "\"tel\"", "<ul", out botString))
+            if (FFHelper.TrySubString1(infoBlock, "\"tel\"", "<ul", out botString))
             {
                 string customerTel = string.Empty;//手机
                 if (FFHelper.TrySubString1(botString, ">", "<div>", out customerTel))
@@ -124,19 +124,19 @@ namespace HouseClient.WebInfoExtracter.Website
             if (context.IsBrowser)
             {
                 string fitment = string.Empty;
-                if (FFHelper.TrySubString1(priceConetnt, "装修情况：", "</li>", out fitment))
+                if (FFHelper.TrySubString1(infoBlock, "装修情况：", "</li>", out fitment))
                 {
                     data.FitmentType = FFHelper.ClearHTML(fitment);
                 }
 
                 string ori = string.Empty;
-                if (FFHelper.TrySubString1(priceConetnt, "向：", "</li>", out ori))
+                if (FFHelper.TrySubString1(infoBlock, "向：", "</li>", out ori))
                 {
                     data.HouseOri = FFHelper.ClearHTML(ori);
                 }
 
                 string age = string.Empty;
-                if (FFHelper.TrySubString1(priceConetnt, "代：", "</li>", out age))
+                if (FFHelper.TrySubString1(infoBlock, "代：", "</li>", out age))
                 {
                     data.HouseAge = PerDataExtracter.ParseHouseYear(age);
                 }
@@ -144,7 +144,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 string peizhi = string.Empty;
                 // The extra 10 is passed through to TrySubString1 together with the label before
                 // the end marker is searched.
-                if (FFHelper.TrySubString1(priceConetnt, "置：", 10, "</li>", out peizhi))
+                if (FFHelper.TrySubString1(infoBlock, "置：", 10, "</li>", out peizhi))
                 {
                     peizhi = FFHelper.ClearHTML(peizhi);
                     // Amenities are split on an ASCII comma; an empty value still adds one empty
@@ -156,15 +156,15 @@ namespace HouseClient.WebInfoExtracter.Website
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
                     "div", "kuang jbinfo2", ref houseOtherInfoElement))
                 {
-                    string xiaoq = string.Empty;
+                    string description = string.Empty;
                     // The description is the text after the info list and before the photo list,
                     // cut at the first tag; if the outer markers are missing Content is set to the
                     // empty string.
-                    if (FFHelper.TrySubString1(houseOtherInfoElement.HTML, "</ul>", "piclist", out xiaoq))
+                    if (FFHelper.TrySubString1(houseOtherInfoElement.HTML, "</ul>", "piclist", out description))
                     {
-                        FFHelper.TrySubString4(xiaoq, "", "<", out xiaoq);
+                        FFHelper.TrySubString4(description, "", "<", out description);
                     }
-                    data.Content = xiaoq;
+                    data.Content = description;
                 }
 
                 HtmlElement picElement = null;

@@ -139,14 +139,14 @@ namespace HouseClient.WebInfoExtracter.Website
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = WebInfoExtracter.FFHelper.GetAbsoluteUrl(retstr.Trim(), listpager.RootUrl);
                             info.Title = retTitle.Trim();
-                            string t1 = string.Empty;
+                            string timeText = string.Empty;
                             // The date is the bracketed text after the #006600 colour marker; rows
                             // whose date fails to parse are dropped.
-                            if (WebInfoExtracter.FFHelper.TrySubString3(trM.HTML, @"#006600", "]", out t1))
+                            if (WebInfoExtracter.FFHelper.TrySubString3(trM.HTML, @"#006600", "]", out timeText))
                             {
-                                if (WebInfoExtracter.FFHelper.TrySubString3(t1, @"[", "", out t1))
+                                if (WebInfoExtracter.FFHelper.TrySubString3(timeText, @"[", "", out timeText))
                                 {
-                                    if (WebInfoExtracter.PerDataExtracter.TryParseTime(t1, ref info))
+                                    if (WebInfoExtracter.PerDataExtracter.TryParseTime(timeText, ref info))
                                     {
                                         retInfos.Add(info);
                                     }
@@ -187,12 +187,12 @@ namespace HouseClient.WebInfoExtracter.Website
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = WebInfoExtracter.FFHelper.GetAbsoluteUrl(retstr.Trim(), listpager.RootUrl);
                             info.Title = retTitle.Trim();
-                            string t1 = string.Empty;
+                            string timeText = string.Empty;
                             // Unlike the rent list, the sale list takes the first bracketed text
                             // in the row as its date.
-                            if (WebInfoExtracter.FFHelper.TrySubString3(trM.HTML, @"[", "]", out t1))
+                            if (WebInfoExtracter.FFHelper.TrySubString3(trM.HTML, @"[", "]", out timeText))
                             {
-                                if (WebInfoExtracter.PerDataExtracter.TryParseTime(t1, ref info))
+                                if (WebInfoExtracter.PerDataExtracter.TryParseTime(timeText, ref info))
                                 {
                                     retInfos.Add(info);
                                 }

@@ -64,15 +64,15 @@ namespace HouseClient.WebInfoExtracter.Website
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)
         {
             List<RemindHouseInfo> infoList = new List<RemindHouseInfo>();
-            foreach (HtmlElement tableHeadSpanEle in listpager.CurrPageHtmlDoc.GetElementsByTagName("table"))
+            foreach (HtmlElement table in listpager.CurrPageHtmlDoc.GetElementsByTagName("table"))
             {
-                if (FFHelper.EqualsString(tableHeadSpanEle.GetAttributeString("bgcolor", ""), "#f4f4f4"))
+                if (FFHelper.EqualsString(table.GetAttributeString("bgcolor", ""), "#f4f4f4"))
                 {
-                    foreach (HtmlElement tableEle in tableHeadSpanEle.GetElementsByTagName("tr"))
+                    foreach (HtmlElement row in table.GetElementsByTagName("tr"))
                     {
                         // A listing row has at least 8 cells; a shorter header or spacer row is
                         // skipped.
-                        List<HtmlElement> tdList = tableEle.GetElementsByTagName("td");
+                        List<HtmlElement> tdList = row.GetElementsByTagName("td");
                         HtmlElement aEle = null;
                          if (tdList.Count >= 8 && OpenlabHtmlHelper.TryGetTopHtmlElement(tdList[1], @"a", ref aEle))
                         {

@@ -76,10 +76,10 @@ namespace HouseClient.WebInfoExtracter.Website
             #endregion
 
             #region 户型
-            string floorApart = string.Empty;
-            if (FFHelper.TrySubString1(context.Html, "房屋户型：", "房屋面积", out floorApart))
+            string houseType = string.Empty;
+            if (FFHelper.TrySubString1(context.Html, "房屋户型：", "房屋面积", out houseType))
             {
-                PerDataExtracter.TryParseHouseType2(floorApart, ref data);
+                PerDataExtracter.TryParseHouseType2(houseType, ref data);
             }
             #endregion
 
@@ -143,21 +143,21 @@ namespace HouseClient.WebInfoExtracter.Website
                 #endregion
 
                 #region 朝向
-                string hourseOri = string.Empty;
-                if (FFHelper.TrySubString1(info, "朝向", "</td>", out hourseOri))
+                string houseOri = string.Empty;
+                if (FFHelper.TrySubString1(info, "朝向", "</td>", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(hourseOri);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 }
                 #endregion
 
                 #region 基础设施
-                string hasb = string.Empty;
-                if (FFHelper.TrySubString1(info, "基础设施：", "</tr>", out hasb))
+                string houseHave = string.Empty;
+                if (FFHelper.TrySubString1(info, "基础设施：", "</tr>", out houseHave))
                 {
-                    hasb = FFHelper.ClearHTML(hasb);
+                    houseHave = FFHelper.ClearHTML(houseHave);
                     // Facilities and equipment are both split on commas and added to the same
                     // HouseHave list.
-                    data.RentData.HouseHave.AddRange(hasb.Split(','));
+                    data.RentData.HouseHave.AddRange(houseHave.Split(','));
                 }
                 #endregion
 

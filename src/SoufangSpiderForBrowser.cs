@@ -135,10 +135,10 @@ namespace HouseClient.WebInfoExtracter.Website
         }
         private void GetImages(WebBrowser browser)
         {
-            HtmlElement videoEle = null;
-            if (DotNetHtmlHelper.TryGetTopElementByClass(browser.Document, "ul", "pic-info", ref videoEle))
+            HtmlElement picList = null;
+            if (DotNetHtmlHelper.TryGetTopElementByClass(browser.Document, "ul", "pic-info", ref picList))
             {
-                HtmlElementCollection lis = videoEle.GetElementsByTagName("li");
+                HtmlElementCollection lis = picList.GetElementsByTagName("li");
                 foreach (HtmlElement ele in lis)
                 {
                     AddPicture(ele);

@@ -255,12 +255,12 @@ namespace HouseClient.WebInfoExtracter.Website
             string navList = string.Empty;
             if (FFHelper.TrySubString1(context.Html, "\"g breadcrumb\"", "</div>", out navList))
             {
-                List<string> houstNavList = FFHelper.SplitByHtmlElement(navList, "a");
+                List<string> houseNavList = FFHelper.SplitByHtmlElement(navList, "a");
                 // The third breadcrumb link is taken as Wymc. Breadcrumbs with two links or fewer
                 // leave Wymc unset.
-                if (houstNavList.Count > 2)
+                if (houseNavList.Count > 2)
                 {
-                    data.Wymc = houstNavList[2];
+                    data.Wymc = houseNavList[2];
                 }
             }
 
@@ -353,9 +353,9 @@ namespace HouseClient.WebInfoExtracter.Website
                         // than reset.
                         data.Content += pElement.HTML;
                     }
-                    foreach (HtmlElement impElement in divElement.GetElementsByTagName("img"))
+                    foreach (HtmlElement imgElement in divElement.GetElementsByTagName("img"))
                     {
-                        HouseImage image = PerDataExtracter.ParseHouseImageByImageHtmlElement(impElement);
+                        HouseImage image = PerDataExtracter.ParseHouseImageByImageHtmlElement(imgElement);
                         data.AddPictureByHouseImage(image);
                     }
                 }

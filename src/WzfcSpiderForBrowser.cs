@@ -34,55 +34,55 @@ namespace HouseClient.WebInfoExtracter.Website
         /// </summary>
         public static void GetData(CollectContext context, HouseData data)
         {
-            string info24 = string.Empty;
-            FFHelper.TrySubString1(context.Html, @"""column2 c24_14 alpha omega""", "周边配套:", out info24);
+            string infoBlock = string.Empty;
+            FFHelper.TrySubString1(context.Html, @"""column2 c24_14 alpha omega""", "周边配套:", out infoBlock);
 
             string price = string.Empty;
             // Both price checks run one after another, so when a page has both a rent label and a
             // sale label, the sale branch runs last and its price and Sell type are what stay.
-            if (FFHelper.TrySubString1(info24, "金：", "元", out price))
+            if (FFHelper.TrySubString1(infoBlock, "金：", "元", out price))
             {
                 PerDataExtracter.TryParsePrice(price, ref data);
                 data.DataType = HouseDataType.Rent;
             }
-            if (FFHelper.TrySubString1(info24, "售价：", "万", out price))
+            if (FFHelper.TrySubString1(infoBlock, "售价：", "万", out price))
             {
                 PerDataExtracter.TryParsePrice(price, ref data);
                 data.DataType = HouseDataType.Sell;
             }
 
             string area = string.Empty;
-            if (FFHelper.TrySubString1(info24, "面积：", "㎡", out area))
+            if (FFHelper.TrySubString1(infoBlock, "面积：", "㎡", out area))
             {
                 PerDataExtracter.TryParseBuildArea(area, ref data);
             }
 
-            string floorApart = string.Empty;
+            string houseType = string.Empty;
             // The 5 passed here and in the similar calls below is handed to TrySubString1 together
             // with the start label. Keep it the same when changing the label.
-            if (FFHelper.TrySubString1(info24, "户型", 5, "</td>", out floorApart))
+            if (FFHelper.TrySubString1(infoBlock, "户型", 5, "</td>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType1(floorApart, ref data);
+                PerDataExtracter.TryParseHouseType1(houseType, ref data);
             }
 
             string floor = string.Empty;
-            if (FFHelper.TrySubString1(info24, "楼层：", 5, "</td>", out floor))
+            if (FFHelper.TrySubString1(infoBlock, "楼层：", 5, "</td>", out floor))
             {
                 PerDataExtracter.TryParseHouseFloor(floor, ref data);
             }
 
             string result = string.Empty;
-            if (FFHelper.TrySubString1(info24, "区域：", 5, "</td>", out result))
+            if (FFHelper.TrySubString1(infoBlock, "区域：", 5, "</td>", out result))
             {
                 data.Wymc = FFHelper.ClearHTML(result);
             }
 
-            if (FFHelper.TrySubString1(info24, "物业名称：", 5, "</td>", out result))
+            if (FFHelper.TrySubString1(infoBlock, "物业名称：", 5, "</td>", out result))
             {
                 data.AreaName = FFHelper.ClearHTML(result);
             }
 
-            if (FFHelper.TrySubString1(info24, "地址：", 5, "</td>", out result))
+            if (FFHelper.TrySubString1(infoBlock, "地址：", 5, "</td>", out result))
             {
                 data.Address = FFHelper.ClearHTML(result);
             }
@@ -120,31 +120,31 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 #region 年代
                 string houseYear = string.Empty;
-                if (FFHelper.TrySubString1(info24, "年代：", 5, "</td>", out houseYear))
+                if (FFHelper.TrySubString1(infoBlock, "年代：", 5, "</td>", out houseYear))
                 {
                     data.HouseAge = PerDataExtracter.ParseHouseYear(houseYear);
                 }
                 #endregion
 
                 #region 朝向
-                string hourseOri = string.Empty;
-                if (FFHelper.TrySubString1(info24, "朝向：", 5, "</td>", out hourseOri))
+                string houseOri = string.Empty;
+                if (FFHelper.TrySubString1(infoBlock, "朝向：", 5, "</td>", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(hourseOri);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 }
 
                 #endregion
 
                 #region 装修
-                HtmlElement he1 = context.HtmlDocument.GetElementById(@"ctl00_Main_RadioButtonList1");
-                // he1 is used without a null check, so the page has to contain this element.
-                List<HtmlElement> hes1 = he1.GetElementsByTagName("input");
-                foreach (HtmlElement he in hes1)
+                HtmlElement fitmentList = context.HtmlDocument.GetElementById(@"ctl00_Main_RadioButtonList1");
+                // fitmentList is used without a null check, so the page has to contain this element.
+                List<HtmlElement> fitmentInputs = fitmentList.GetElementsByTagName("input");
+                foreach (HtmlElement he in fitmentInputs)
                 {
                     if (FFHelper.EqualsString(he.GetAttributeString("checked", ""), "checked"))
                     {
                         // The radio's text is in the label whose "for" is the radio's id.
-                        foreach (HtmlElement heLable in he1.GetElementsByTagName("label"))
+                        foreach (HtmlElement heLable in fitmentList.GetElementsByTagName("label"))
                         {
                             if (FFHelper.EqualsString(heLable.GetAttributeString("for", ""), he.Id))
                             {
@@ -157,16 +157,16 @@ namespace HouseClient.WebInfoExtracter.Website
                 #endregion
 
                 #region 基础设施
-                HtmlElement he2 = context.HtmlDocument.GetElementById(@"ctl00_Main_CheckBoxList1");
-                List<HtmlElement> hes2 = he2.GetElementsByTagName("input");
+                HtmlElement facilityList = context.HtmlDocument.GetElementById(@"ctl00_Main_CheckBoxList1");
+                List<HtmlElement> facilityInputs = facilityList.GetElementsByTagName("input");
                 // Each checked checkbox is matched to the label whose "for" attribute equals the
                 // checkbox id. A checked box with no matching label adds nothing.
-                List<HtmlElement> hesLable2 = he2.GetElementsByTagName("label");
-                foreach (HtmlElement he in hes2)
+                List<HtmlElement> facilityLabels = facilityList.GetElementsByTagName("label");
+                foreach (HtmlElement he in facilityInputs)
                 {
                     if (FFHelper.EqualsString(he.GetAttributeString("checked", ""), "checked"))
                     {
-                        foreach (HtmlElement heLable in hesLable2)
+                        foreach (HtmlElement heLable in facilityLabels)
                         {
                             if (FFHelper.EqualsString(heLable.GetAttributeString("for", ""), he.Id))
                             {
@@ -178,21 +178,21 @@ namespace HouseClient.WebInfoExtracter.Website
                 #endregion
 
                 #region 描述
-                HtmlElement he3 = null;
+                HtmlElement descriptionDiv = null;
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
-                    "div", "TextBlock", ref he3))
+                    "div", "TextBlock", ref descriptionDiv))
                 {
-                    data.Content = he3.Text;
+                    data.Content = descriptionDiv.Text;
                 }
 
                 #endregion
 
                 #region 图片
-                HtmlElement he4 = null;
+                HtmlElement pictureDiv = null;
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr,
-                    "div", @"column2 c24_2 alpha omega",ref he4))
+                    "div", @"column2 c24_2 alpha omega",ref pictureDiv))
                 {
-                    foreach (HtmlElement he in he4.GetElementsByTagName("img"))
+                    foreach (HtmlElement he in pictureDiv.GetElementsByTagName("img"))
                     {
                         HouseImage hi = PerDataExtracter.ParseHouseImageByImageHtmlElement(he);
                         // Image sources are resolved against the page URL so that relative paths

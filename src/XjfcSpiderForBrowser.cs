@@ -32,10 +32,10 @@ namespace HouseClient.WebInfoExtracter.Website
         public static void GetData(CollectContext context, HouseData data)
         {
             #region Info
-            string str0 = string.Empty;
-            // Most fields are searched inside the fwTable block. If it is missing, str0 is empty
+            string fwTable = string.Empty;
+            // Most fields are searched inside the fwTable block. If it is missing, fwTable is empty
             // and those fields are skipped.
-            FFHelper.TrySubString1(context.Html, "\"fwTable\"", "</table>", out str0);
+            FFHelper.TrySubString1(context.Html, "\"fwTable\"", "</table>", out fwTable);
             #endregion
 
             #region Title
@@ -52,80 +52,79 @@ namespace HouseClient.WebInfoExtracter.Website
             #endregion
 
             #region 价格
-            string str1 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "租金：", "</span>", out str1))
+            string price = string.Empty;
+            if (FFHelper.TrySubString1(fwTable, "租金：", "</span>", out price))
             {
-                PerDataExtracter.TryParsePrice(str1, ref data);
+                PerDataExtracter.TryParsePrice(price, ref data);
                 data.DataType = HouseDataType.Rent;
             }
             // The sale block runs last, so a page with both labels ends up typed as Sell with the
             // total price.
-            if (FFHelper.TrySubString1(str0, "总价：", "</span>", out str1))
+            if (FFHelper.TrySubString1(fwTable, "总价：", "</span>", out price))
             {
-                PerDataExtracter.TryParsePrice(str1, ref data);
+                PerDataExtracter.TryParsePrice(price, ref data);
                 data.DataType = HouseDataType.Sell;
             }
             #endregion
 
             #region  面积
 
-            string str2 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "面积：", "</td>", out str2))
+            string area = string.Empty;
+            if (FFHelper.TrySubString1(fwTable, "面积：", "</td>", out area))
             {
-                PerDataExtracter.TryParseBuildArea(str2, ref data);
+                PerDataExtracter.TryParseBuildArea(area, ref data);
             }
 
             #endregion
             #region 房型
 
-            string str3 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "户型：", "</td>", out str3))
+            string houseType = string.Empty;
+            if (FFHelper.TrySubString1(fwTable, "户型：", "</td>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType1(str3, ref data);
+                PerDataExtracter.TryParseHouseType1(houseType, ref data);
             }
 
             #endregion
             #region 楼层
-            string str411 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "楼层：", "</td>", out str411))
+            string floorText = string.Empty;
+            if (FFHelper.TrySubString1(fwTable, "楼层：", "</td>", out floorText))
             {
-                PerDataExtracter.TryParseHouseFloor(str411, ref data);
+                PerDataExtracter.TryParseHouseFloor(floorText, ref data);
             }
             #endregion
 
             #region 位置
-            string str51 = string.Empty;
-            if (FFHelper.TrySubString1(str0, "区域：", "</td>", out str51))
+            string place = string.Empty;
+            if (FFHelper.TrySubString1(fwTable, "区域：", "</td>", out place))
             {
-                data.Wymc = FFHelper.ClearHTML(str51);
+                data.Wymc = FFHelper.ClearHTML(place);
             }
-            if (FFHelper.TrySubString1(str0, "小区：", "</td>", out str51))
+            if (FFHelper.TrySubString1(fwTable, "小区：", "</td>", out place))
             {
-                data.AreaName = FFHelper.ClearHtmlAndStrings(str51, "(详情)");
+                data.AreaName = FFHelper.ClearHtmlAndStrings(place, "(详情)");
             }
-            if (FFHelper.TrySubString1(str0, "路段：", "</td>", out str51))
+            if (FFHelper.TrySubString1(fwTable, "路段：", "</td>", out place))
             {
-                data.Address = FFHelper.ClearHTML(str51);
+                data.Address = FFHelper.ClearHTML(place);
             }
             #endregion
             #region 联系人
-            string str111 = string.Empty;
-            FFHelper.TrySubString1(context.Html, "\"fwInfo\"", "\"clear\"", out str111);
+            string contactBlock = string.Empty;
+            FFHelper.TrySubString1(context.Html, "\"fwInfo\"", "\"clear\"", out contactBlock);
             {
-                string str112 = string.Empty;
-                FFHelper.TrySubString1(str111, "<center>", "</center>", out str112);
-                str112 = FFHelper.ClearHTML(str112);
+                string contact = string.Empty;
+                FFHelper.TrySubString1(contactBlock, "<center>", "</center>", out contact);
+                contact = FFHelper.ClearHTML(contact);
                 // Falls back to the "联系人 :" line when the centered name is empty.
-                if (string.IsNullOrEmpty(str112))
+                if (string.IsNullOrEmpty(contact))
                 {
-                    FFHelper.TrySubString1(str111, "联系人 :", "</p>", out str112);
+                    FFHelper.TrySubString1(contactBlock, "联系人 :", "</p>", out contact);
                 }
-                data.CustomerData.Customer = str112;
+                data.CustomerData.Customer = contact;
 
-                // A missing phone line leaves str112 holding whatever it held before, and that
-                // value is still cleaned and stored.
-                FFHelper.TrySubString1(str111, "电话 :", "</p>", out str112);
-                data.CustomerData.CustomerTel = FFHelper.ClearHTML(str112);
+                // A missing phone line empties contact, so CustomerTel is set to an empty string.
+                FFHelper.TrySubString1(contactBlock, "电话 :", "</p>", out contact);
+                data.CustomerData.CustomerTel = FFHelper.ClearHTML(contact);
             }
             #endregion
 
@@ -133,40 +132,40 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 #region 装修
 
-                string str100 = string.Empty;
-                if (FFHelper.TrySubString1(str0, "装修：", "</td>", out str100))
+                string fitment = string.Empty;
+                if (FFHelper.TrySubString1(fwTable, "装修：", "</td>", out fitment))
                 {
                     // Removes the repeated word "装修" from the value, for example "精装修" becomes
                     // "精".
-                    str100 = str100.Replace("装修", "");
-                    data.FitmentType = FFHelper.ClearHTML(str100);
+                    fitment = fitment.Replace("装修", "");
+                    data.FitmentType = FFHelper.ClearHTML(fitment);
                 }
                 #endregion
 
                 #region 朝向
 
-                string str60 = string.Empty;
-                if (FFHelper.TrySubString1(str0, "朝向：", "</td>", out str60))
+                string houseOri = string.Empty;
+                if (FFHelper.TrySubString1(fwTable, "朝向：", "</td>", out houseOri))
                 {
-                    data.HouseOri = FFHelper.ClearHTML(str60);
+                    data.HouseOri = FFHelper.ClearHTML(houseOri);
                 }
                 #endregion
 
                 #region 建筑年代
-                string str62 = string.Empty;
-                if (FFHelper.TrySubString1(str0, "年代：", "</td>", out str62))
+                string year = string.Empty;
+                if (FFHelper.TrySubString1(fwTable, "年代：", "</td>", out year))
                 {
-                    data.HouseAge = PerDataExtracter.ParseHouseYear(str62);
+                    data.HouseAge = PerDataExtracter.ParseHouseYear(year);
                 }
                 #endregion
 
                 #region 配套设施
-                string str61 = string.Empty;
-                if (FFHelper.TrySubString1(str0, "配套设施：", "</td>", out str61))
+                string houseHave = string.Empty;
+                if (FFHelper.TrySubString1(fwTable, "配套设施：", "</td>", out houseHave))
                 {
                     // Items are split on ASCII commas only and appended as they are, without
                     // trimming or removing duplicates.
-                    data.RentData.HouseHave.AddRange(str61.Split(','));
+                    data.RentData.HouseHave.AddRange(houseHave.Split(','));
                 } 
                 #endregion
 

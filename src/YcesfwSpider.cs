@@ -59,16 +59,16 @@ namespace HouseClient.WebInfoExtracter.Website
             if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.Attr
                 , @"div", @"comTableBox", ref contentEle))
             {
-                foreach (HtmlElement tableHeadSpanEle in contentEle.GetElementsByTagName("div"))
+                foreach (HtmlElement entryDiv in contentEle.GetElementsByTagName("div"))
                 {
                     // Only divs whose trimmed inline style is exactly this string count as listing
                     // entries. Any change in spacing or order excludes them.
-                    if (!FFHelper.EqualsString(tableHeadSpanEle.GetAttributeString("style", "").Trim(), @"width:360px;float:left;"))
+                    if (!FFHelper.EqualsString(entryDiv.GetAttributeString("style", "").Trim(), @"width:360px;float:left;"))
                     {
                         continue;
                     }
                     HtmlElement pEle = null;
-                    if (OpenlabHtmlHelper.TryGetTopHtmlElement(tableHeadSpanEle, @"p", ref pEle))
+                    if (OpenlabHtmlHelper.TryGetTopHtmlElement(entryDiv, @"p", ref pEle))
                     {
                         HtmlElement aEle = null;
                         if (OpenlabHtmlHelper.TryGetTopHtmlElement(pEle, @"a", ref aEle))
@@ -80,7 +80,7 @@ namespace HouseClient.WebInfoExtracter.Website
                             // The publish time is the text after ">" in the first p element of the
                             // entry, and entries whose time does not parse are dropped.
                             if (
-                                 FFHelper.TrySubString3(tableHeadSpanEle.HTML, @"<p", @"</p>", out pubTime)
+                                 FFHelper.TrySubString3(entryDiv.HTML, @"<p", @"</p>", out pubTime)
                                 && FFHelper.TrySubString3(pubTime, @">", @"", out pubTime)
                                 )
                             {

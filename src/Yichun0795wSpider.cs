@@ -66,32 +66,32 @@ namespace HouseClient.WebInfoExtracter.Website
                 foreach (HtmlElement element in he.GetElementsByTagName("div"))
                 {
                     if (!FFHelper.EqualsString(element.CssClass, "text")) continue;
-                    HtmlElement he1 = null;
-                    if (!OpenlabHtmlHelper.TryGetTopHtmlElement(element, "a", ref he1))
+                    HtmlElement link = null;
+                    if (!OpenlabHtmlHelper.TryGetTopHtmlElement(element, "a", ref link))
                         continue;
 
                     RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
-                    info.PageURL = FFHelper.GetAbsoluteUrl(he1.GetAttributeString("href", "").Trim(), listpager.RootUrl);
-                    info.Title = he1.Text;
+                    info.PageURL = FFHelper.GetAbsoluteUrl(link.GetAttributeString("href", "").Trim(), listpager.RootUrl);
+                    info.Title = link.Text;
 
-                    string value1 = string.Empty;
+                    string timeText = string.Empty;
                     // "发布时间：" is tried first and "更新时间：" only when it is missing; after skipping 5
                     // characters, text is taken up to the next "<".
-                    if (FFHelper.TrySubString1(element.HTML, "发布时间：", 5, "<", out value1))
+                    if (FFHelper.TrySubString1(element.HTML, "发布时间：", 5, "<", out timeText))
                     {
                         // Keeps only what follows the first ">", dropping any leftover tag text in
                         // front of the time.
-                        if (FFHelper.TrySubString1(value1, ">", "", out value1))
+                        if (FFHelper.TrySubString1(timeText, ">", "", out timeText))
                         {
-                            if (PerDataExtracter.TryParseTime(value1, ref info))
+                            if (PerDataExtracter.TryParseTime(timeText, ref info))
                                 infos.Add(info);
                         }
                     }
-                    else if (FFHelper.TrySubString1(element.HTML, "更新时间：", 5, "<", out value1))
+                    else if (FFHelper.TrySubString1(element.HTML, "更新时间：", 5, "<", out timeText))
                     {
-                        if (FFHelper.TrySubString1(value1, ">", "", out value1))
+                        if (FFHelper.TrySubString1(timeText, ">", "", out timeText))
                         {
-                            if (PerDataExtracter.TryParseTime(value1, ref info))
+                            if (PerDataExtracter.TryParseTime(timeText, ref info))
                                 infos.Add(info);
                         }
                     }

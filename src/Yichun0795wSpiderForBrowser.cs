@@ -204,10 +204,10 @@ namespace HouseClient.WebInfoExtracter.Website
                             data.Content = he.HTML;
                         }
                     }
-                    HtmlElement he_pic03 = null;
-                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "bd picZS", ref he_pic03))
+                    HtmlElement pictureDiv = null;
+                    if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "bd picZS", ref pictureDiv))
                     {
-                        foreach (HtmlElement img in he_pic03.GetElementsByTagName("img"))
+                        foreach (HtmlElement img in pictureDiv.GetElementsByTagName("img"))
                         {
                             #region 获取图片和链接
                             HouseImage image = PerDataExtracter.ParseHouseImageByImageHtmlElement(img);

@@ -116,10 +116,10 @@ namespace HouseClient.WebInfoExtracter.Website
             // address was found.
             data.Title = data.Address;
 
-            string uesrBlock = string.Empty;
-            if (infoBlock.TrySubString1("联 系 人", 5, "</td>", out uesrBlock))
+            string userBlock = string.Empty;
+            if (infoBlock.TrySubString1("联 系 人", 5, "</td>", out userBlock))
             {
-                data.CustomerData.Customer = uesrBlock.ClearHTML();
+                data.CustomerData.Customer = userBlock.ClearHTML();
             }
 
             string phoneBlock = string.Empty;

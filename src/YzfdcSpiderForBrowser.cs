@@ -110,14 +110,14 @@ namespace HouseClient.WebInfoExtracter.Website
             }
 
             //联系人
-            string lianaihtml = string.Empty;
+            string customerhtml = string.Empty;
             // The contact name is searched in the whole page, not only in the info block, so it is
             // found even when it sits outside that block.
-            if (FFHelper.TrySubString1(context.Html, "\"angent\"", "</span>", out lianaihtml))
+            if (FFHelper.TrySubString1(context.Html, "\"angent\"", "</span>", out customerhtml))
             {
-                if (FFHelper.TrySubString1(lianaihtml, ">", "", out lianaihtml))
+                if (FFHelper.TrySubString1(customerhtml, ">", "", out customerhtml))
                 {
-                    data.CustomerData.Customer =FFHelper.ClearHTML(lianaihtml); 
+                    data.CustomerData.Customer =FFHelper.ClearHTML(customerhtml); 
                 }
             }
 

@@ -82,10 +82,10 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 // Each listing is an ol element inside the "listing" div; entries without a
                 // "color000" link are skipped.
-                foreach (HtmlElement tr in htmlResult.GetElementsByTagName("ol"))
+                foreach (HtmlElement entry in htmlResult.GetElementsByTagName("ol"))
                 {
                     HtmlElement ele = null;
-                    if (tr.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "a", "color000", ref ele))
+                    if (entry.TryGetHtmlElement(TryGetHEByTagEnum.Attr, "a", "color000", ref ele))
                     {
                         RemindHouseInfo rhouse = new RemindHouseInfo(listpager.Key);
 
@@ -97,7 +97,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                         // Only entries with a parsable posting time are kept, so a missing or
                         // malformed date drops the listing.
-                        if (tr.HTML.TrySubString1("发布时间:", "<", out dateString))
+                        if (entry.HTML.TrySubString1("发布时间:", "<", out dateString))
                         {
                             if (PerDataExtracter.TryParseTime(dateString, ref rhouse))
                             {

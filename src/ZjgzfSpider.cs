@@ -56,14 +56,14 @@ namespace HouseClient.WebInfoExtracter.Website
             // rows are kept.
             List<RemindHouseInfo> infoList = new List<RemindHouseInfo>(175);
             HtmlElement tableContainer = null;
-            foreach (HtmlElement tableHeadSpanEle in listpager.CurrPageHtmlDoc.GetElementsByTagName("table"))
+            foreach (HtmlElement table in listpager.CurrPageHtmlDoc.GetElementsByTagName("table"))
             {
                 // The listing table is the first table with a white background and cellpadding 4.
                 // If none matches, the method returns an empty list.
-                if (FFHelper.EqualsString(tableHeadSpanEle.GetAttributeString("bgcolor", ""), "#FFFFFF")
-                    && FFHelper.EqualsString(tableHeadSpanEle.GetAttributeString("cellpadding", ""), "4"))
+                if (FFHelper.EqualsString(table.GetAttributeString("bgcolor", ""), "#FFFFFF")
+                    && FFHelper.EqualsString(table.GetAttributeString("cellpadding", ""), "4"))
                 {
-                    tableContainer = tableHeadSpanEle;
+                    tableContainer = table;
                     break;
                 }
             }

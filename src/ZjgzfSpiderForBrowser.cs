@@ -44,11 +44,11 @@ namespace HouseClient.WebInfoExtracter.Website
             }
 
             // There is no narrower info block here; every label is searched across the whole page.
-            string info14 = context.Html;
+            string pageHtml = context.Html;
 
             #region 价格
             string temp = string.Empty;
-            if (FFHelper.TrySubString1(info14, "出租价格:", "</ul>", out temp))
+            if (FFHelper.TrySubString1(pageHtml, "出租价格:", "</ul>", out temp))
             {
                 PerDataExtracter.TryParsePrice(temp, ref data);
             }
@@ -56,23 +56,23 @@ namespace HouseClient.WebInfoExtracter.Website
 
             #region 面积
             string area = string.Empty;
-            if (FFHelper.TrySubString1(info14, "房屋面积:", "</ul>", out area))
+            if (FFHelper.TrySubString1(pageHtml, "房屋面积:", "</ul>", out area))
             {
                 PerDataExtracter.TryParseBuildArea(area, ref data);
             }
             #endregion
 
             #region 户型
-            string floorApart = string.Empty;
-            if (FFHelper.TrySubString1(info14, "户型结构:", "</ul>", out floorApart))
+            string houseType = string.Empty;
+            if (FFHelper.TrySubString1(pageHtml, "户型结构:", "</ul>", out houseType))
             {
-                PerDataExtracter.TryParseHouseType2(floorApart, ref data);
+                PerDataExtracter.TryParseHouseType2(houseType, ref data);
             }
             #endregion
 
             #region 楼层
             string floor = string.Empty;
-            if (FFHelper.TrySubString1(info14, "楼层位置:", "</ul>", out floor))
+            if (FFHelper.TrySubString1(pageHtml, "楼层位置:", "</ul>", out floor))
             {
                 PerDataExtracter.TryParseHouseFloor(floor, ref data);
             }
@@ -82,7 +82,7 @@ namespace HouseClient.WebInfoExtracter.Website
             // The region is always "张家港".
             data.Wymc = "张家港";
             string address = string.Empty;
-            if (FFHelper.TrySubString1(info14, "详细地址:", "</ul>", out address))
+            if (FFHelper.TrySubString1(pageHtml, "详细地址:", "</ul>", out address))
             {
                 // Publisher tags such as "[房主发布]" are removed from the address.
                 data.Address = FFHelper.ClearHtmlAndStrings(address, "[房主发布]", "房东出租","_中介租房");
@@ -91,12 +91,12 @@ namespace HouseClient.WebInfoExtracter.Website
 
             #region 联系人电话
             string customerTel = string.Empty;
-            if (FFHelper.TrySubString1(info14, "电话号码：", "</ul>", out customerTel))
+            if (FFHelper.TrySubString1(pageHtml, "电话号码：", "</ul>", out customerTel))
             {
                 data.CustomerData.CustomerTel = FFHelper.ClearHTML(customerTel);
             }
             string customer = string.Empty;
-            if (FFHelper.TrySubString1(info14, "电话联系人：", "</ul>", out customer))
+            if (FFHelper.TrySubString1(pageHtml, "电话联系人：", "</ul>", out customer))
             {
                 data.CustomerData.Customer = FFHelper.ClearHTML(customer);
             }
@@ -108,7 +108,7 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 #region 装修
                 string fitment = string.Empty;
-                if (FFHelper.TrySubString1(info14, "装修情况:", "</ul>", out fitment))
+                if (FFHelper.TrySubString1(pageHtml, "装修情况:", "</ul>", out fitment))
                 {
                     data.FitmentType = FFHelper.ClearHTML(fitment);
                 }
@@ -117,7 +117,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 只有描述
 
                 string description = string.Empty;
-                if (FFHelper.TrySubString1(info14,  "详细描述:", "</ul>", out description))
+                if (FFHelper.TrySubString1(pageHtml,  "详细描述:", "</ul>", out description))
                 {
                     data.Content = FFHelper.ClearHTML(description);
                 }

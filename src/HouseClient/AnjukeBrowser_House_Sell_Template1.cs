@@ -24,20 +24,20 @@ namespace HouseClient
             }
 
             //栏目名称、小区名称、区域名称
-            HtmlElement hep_1180 = null;
+            HtmlElement crumbBar = null;
             // The crumb bar is looked up by its class first; when absent, the first top-level div
             // inside the "content" div stands in for it.
-            if (!OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "p_1180 p_crumbs", ref hep_1180))
+            if (!OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "p_1180 p_crumbs", ref crumbBar))
             {
-                HtmlElement he2 = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "content", ref he2))
+                HtmlElement contentDiv = null;
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "content", ref contentDiv))
                 {
-                    OpenlabHtmlHelper.TryGetTopHtmlElement(he2, "div", ref hep_1180);
+                    OpenlabHtmlHelper.TryGetTopHtmlElement(contentDiv, "div", ref crumbBar);
                 }
             }
-            if (hep_1180 != null)
+            if (crumbBar != null)
             {
-                List<HtmlElement> hes = hep_1180.GetElementsByTagName("a");
+                List<HtmlElement> hes = crumbBar.GetElementsByTagName("a");
                 // The last three links of the crumb bar are read as column, community and area; a
                 // bar with fewer links sets none of them.
                 if (hes.Count >= 3)
