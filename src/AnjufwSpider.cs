@@ -90,9 +90,8 @@ namespace HouseClient.WebInfoExtracter.Website
                 foreach (HtmlElement table in listpager.CurrPageHtmlDoc.GetElementsByTagName("table"))
                 {
                     List<HtmlElement> tds = table.GetElementsByTagName("td");
-                    // A table counts as a listing only if its second cell starts with a link;
-                    // tables with seven or more cells also need a parseable time in cell 6 to be
-                    // kept.
+                    // A table counts as a listing only if its second cell holds a link and it has
+                    // a seventh cell (tds[6]) with a parseable time.
                     if (tds.Count > 1)
                     {
                         HtmlElement aTag = null;
@@ -100,7 +99,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = aTag.GetAttributeString("href", "").Trim().GetAbsoluteUrl(listpager.RootUrl);
-                            // Unlike the other sites, this title is not trimmed.
+                            // The title is the link text as it is, not trimmed.
                             info.Title = aTag.Text;
                             if (tds.Count > 6)
                             {

@@ -156,8 +156,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 if (FFHelper.TrySubString1(context.Html, "物业配套：", "</li>", out peizhi))
                 {
                     peizhi = FFHelper.ClearHTML(peizhi);
-                    // Shop amenities are separated by full-width commas, unlike the ASCII commas
-                    // used by the other sites.
+                    // Shop amenities are separated by full-width commas.
                     data.RentData.HouseHave.AddRange(peizhi.Split(new char[] { '，' }, StringSplitOptions.RemoveEmptyEntries));
                 }
 

@@ -199,8 +199,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                     foreach (HtmlElement he in hes)
                     {
-                        // Unlike the other sites, image URLs here are used as they are parsed and
-                        // are not resolved against the page URL.
+                        // Image URLs are used as they are parsed, not resolved against the page URL.
                         data.AddPictureByHouseImage(PerDataExtracter.ParseHouseImageByImageHtmlElement(he));
                     }
                 }

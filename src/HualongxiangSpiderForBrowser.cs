@@ -68,8 +68,8 @@ namespace HouseClient.WebInfoExtracter.Website
             string titlehtml = string.Empty;
             if (FFHelper.TrySubString1(context.Html, "left_title icon", "</a>", out titlehtml))
             {
-                // Keeps what follows the ">" found by TrySubString3, so the title text after the
-                // last tag remains, before ClearHTML strips the rest.
+                // Drops the rest of the div's start tag, up to its first ">"; ClearHTML then strips
+                // the tags left, so the link text remains.
                 if (FFHelper.TrySubString3(titlehtml, ">", "", out titlehtml))
                 {
                     titlehtml = FFHelper.ClearHTML(titlehtml);

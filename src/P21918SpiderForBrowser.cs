@@ -119,9 +119,8 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
             }
 
-            // If the agent block is missing, TrySubString1 is assumed to leave customerTemp1
-            // empty, and the "姓名：" item is used instead. If the block was found but its second cut
-            // failed, the fallback may be skipped.
+            // A failed cut leaves customerTemp1 empty, so the "姓名：" item is used instead when the
+            // agent block or the name in it is missing.
             if (string.IsNullOrEmpty(customerTemp1))
             {
                 if (context.Html.TrySubString1("姓名：", "</li>", out customerTemp1))

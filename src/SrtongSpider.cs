@@ -275,7 +275,7 @@ namespace HouseClient.WebInfoExtracter.Website
 //<div class="div16">
 //    <span class="spread">2分钟前</span><span class="bageshow">更新</span>
 //    <span class="clicknum">1</span><span class="times">次浏览</span>
-//</div>--截取>更新的最后小于
+//</div>
                         string updateTime = string.Empty;
                         // TrySubString3 cuts the text ending at "更新" that starts at the "spread"
                         // span's text. In the sample above, this gives "2分钟前" once the HTML is

@@ -70,11 +70,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     url = listpager.CurrPageUrl.Replace("pageno=3", "pageno=4");
                 }
+                // On page 4 or any other pageno, none of the branches above match, so url stays
+                // empty. An empty url is what ends the paging.
             }
             else
             {
-                // On page 4 or any other pageno, none of the branches above match, so url stays
-                // empty. An empty url is what ends the paging.
                 url = string.Format("{0}&pageno=2", listpager.CurrPageUrl);
             }
             return url;

@@ -44,8 +44,6 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // Unlike the other spiders, this one throws a plain Exception for an unknown
-                    // type.
                     throw new Exception(string.Format("Unsupport type:{0}", listpager.Key.SpiderType));
             }
         }

@@ -75,8 +75,8 @@ namespace HouseClient.WebInfoExtracter.Website
                     info.Title = link.Text;
 
                     string timeText = string.Empty;
-                    // "发布时间：" is tried first and "更新时间：" only when it is missing; after skipping 5
-                    // characters, text is taken up to the next "<".
+                    // "发布时间：" is tried first and "更新时间：" only when it is missing; the text after
+                    // the label is taken up to the first "<" at least 5 characters on.
                     if (FFHelper.TrySubString1(element.HTML, "发布时间：", 5, "<", out timeText))
                     {
                         // Keeps only what follows the first ">", dropping any leftover tag text in
