@@ -22,7 +22,7 @@ namespace HouseClient.WebInfoExtracter
             {
                 return string.Format("{0}{1}{2}={3}", url, url.Contains("?") ? "&" : "?", name, 1 + step);
             }
-            int page = 1;
+            int page;
             int.TryParse(match.Groups[2].Value, out page);
             return url.Substring(0, match.Index) + match.Groups[1].Value + name + "=" + (page + step) + url.Substring(match.Index + match.Length);
         }
