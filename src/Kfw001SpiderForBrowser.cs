@@ -169,10 +169,10 @@ namespace HouseClient.WebInfoExtracter.Website
                     data.Content = divElement.HTML.ClearStrings("房源描述");
                 }
 
-                // The img tags inside the first of the two divs that exists are collected. Their
-                // src values are stored unresolved.
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fyms", ref divElement) ||
-                    OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fytp_list", ref divElement))
+                // The img tags inside the photo list (fytp_list) are collected, or, on a page without
+                // one, those inside the description div (fyms). Their src values are stored unresolved.
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fytp_list", ref divElement) ||
+                    OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Attr, "div", "fyms", ref divElement))
                 {
                     var imgList = divElement.GetElementsByTagName("img");
                     foreach (HtmlElement imgElement in imgList)

@@ -198,6 +198,10 @@ namespace wex_Other1.Tests
             Core(d, HouseDataType.Rent, "义乌两房", 1500, 90, "3/2/1", "6/18");
             Place(d, "稠城", "", "阳光小区", "人民路1号", "张三", "13800000000");
             Browser(d, "精装", "南", 2005, "", "<div class=\"fyms\">好房<img src=\"/p/1.jpg\"></div>", "/p/1.jpg");
+            // with both divs, the photos come from fytp_list
+            d = Pages.Parse(Kfw001SpiderForBrowser.GetData, "http://jh.kfw001.com/rent/show_58231.html",
+                "<div class=\"fyms\"><h3>房源描述</h3><p>家电齐全</p></div><div class=\"fytp_list\"><img src=\"/upload/fy/k1.jpg\"></div><img src=\"/logo.gif\">");
+            Assert.Equal("/upload/fy/k1.jpg", string.Join("|", d.Images.Select(i => i.Image)));
         }
 
         [Fact]
