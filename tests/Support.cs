@@ -68,7 +68,7 @@ namespace wex_Other1.Tests
                         }
                         byte[] body = html == null ? new byte[0] : _encoding.GetBytes(html);
                         byte[] header = Encoding.ASCII.GetBytes(string.Format(
-                            "HTTP/1.1 {0}\r\nContent-Type: text/html\r\nContent-Length: {1}\r\nConnection: close\r\n\r\n",
+                            "HTTP/1.1 {0}\r\nContent-Type: text/html\r\nContent-Length: {1}\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n",
                             html == null ? "404 Not Found" : "200 OK", body.Length));
                         stream.Write(header, 0, header.Length);
                         stream.Write(body, 0, body.Length);
